@@ -1,0 +1,70 @@
+using UnityEngine;
+
+public class MasicStick : MonoBehaviour
+{
+    void FindisGameDone()
+    {
+        MyRobort[] robotList = FindObjectsOfType<MyRobort>();
+        // Goes true as soon as any non-police robot still has isGameOver false, so EndGameOver
+        // runs only when none does, and at once if there are no non-police robots.
+        bool isGameDone = false;
+
+        for (int i = 0; i < robotList.Length; i++)
+        {
+            if (robotList[i].isPoliceMan == false)
+            {
+                if (robotList[i].isGameOver == false)
+                {
+                    isGameDone = true;
+                }
+            }
+        }
+
+        if (isGameDone == false)
+        {
+            UIManager.UI_INSTANCE.EndGameOver();
+        }
+
+    }
+
+    private void OnCollisionEnter(Collision collision)
+    {
+        if (collision.collider.tag == "enemies")
+        {
+            // Colliders tagged enemies must carry MyRobort.
+            MyRobort enemy = collision.collider.GetComponent<MyRobort>();
+
+            bool isFindKey = enemy.isFindKey;
+            bool successExit = enemy.successfulExit;
+            bool isPlayer = enemy.isPlayer;
+            //found the secret key and hit successful exit
+            if (isFindKey && successExit)
+            {
+                UIManager.UI_INSTANCE.UpdateUIInfoPannel(enemy.myinfo, false);
+                enemy.isEscaped = true;
+                enemy.DestroyObject();
+
+                FindisGameDone();
+            }
+
+            // A player holding the key escapes on contact even without successfulExit.
+            if (isFindKey && isPlayer)
+            {
+                UIManager.UI_INSTANCE.UpdateUIInfoPannel(enemy.myinfo,false);
+                enemy.isEscaped = true;
+                enemy.DestroyObject();
+
+                FindisGameDone();
+            }
+
+        }
+    }
+    private void OnCollisionStay(Collision collision)
+    {
+    }
+
+    private void OnCollisionExit(Collision collision)
+    {
+    }
+
+}

@@ -302,6 +302,7 @@ namespace UnityEngine
             if (parentTransform != null) parentTransform.children.Remove(this);
             parentTransform = newParent;
             if (newParent != null) newParent.children.Add(this);
+            if (newParent != null && newParent.gameObject.isPrefab) EngineHost.MakePrefab(gameObject);
             if (!worldPositionStays) return;
             position = pos;
             rotation = rot;

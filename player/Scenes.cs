@@ -204,7 +204,7 @@ namespace Player
             MakeRobot("Runner1", new Vector3(-6.5f, 1, 0.5f), false, bullet, wallEffect);
             MakeRobot("Runner2", new Vector3(-4.5f, 1, 2.5f), false, bullet, wallEffect);
             MakeRobot("Runner3", new Vector3(-2.5f, 1, -1.5f), false, bullet, wallEffect);
-            MakeRobot("Police", new Vector3(6.5f, 1, 0.5f), true, bullet, wallEffect);
+            MakeRobot("Police", new Vector3(8.5f, 1, 8.5f), true, bullet, wallEffect);
 
             Obj("TimeManager").With<TimeManager>(t => t.explosionPrefab = explosion);
             MakeSoundM();
@@ -264,8 +264,8 @@ namespace Player
             robot.With<Rigidbody>();
             Box(robot, new Vector3(0.6f, 2, 0.6f));
             robot.With<MyRobort>(r => { r.isPoliceMan = police; r.bullet = bullet; r.wallEff = wallEffect; });
-            robot.With<FieldOfView>(f => { f.viewRadius = 3; f.viewAngle = 120; f.obstacleMask = 1 << WallLayer; });
-            robot.With<Unit>(u => u.speed = police ? 3 : 4);
+            robot.With<FieldOfView>(f => { f.viewRadius = police ? 1.5f : 3; f.viewAngle = 120; f.obstacleMask = 1 << WallLayer; });
+            robot.With<Unit>(u => u.speed = police ? 1 : 5);
             robot.AddComponent<MyRayPerception>();
             Obj("Gun_Point", robot.transform, new Vector3(0.3f, 0, 0.3f)).tag = "Gun_Point";
             GameObject bulletStart = Obj("BulletStartPoint", robot.transform, new Vector3(0, 0, 0.4f));

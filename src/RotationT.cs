@@ -164,7 +164,12 @@ public class RotationT : MonoBehaviour
 
     public void FinishLoading()
     {
-        if (isInTransition) return;
+        // A finish that comes during the fade-in waits for it to end instead of being lost.
+        if (isInTransition)
+        {
+            StartCoroutine(FinishAfterTransition());
+            return;
+        }
 
         string tMsg = msg;
         // An empty message falls back to "complete". Once this is set, it stays as msg until
@@ -185,6 +190,12 @@ public class RotationT : MonoBehaviour
         // The delays here add up to 3.5 s before the panel and text are cleared, and the fade
         // inside takes 1.25 s.
         StartCoroutine(StopCoAlls());
+    }
+
+    IEnumerator FinishAfterTransition()
+    {
+        while (isInTransition) yield return null;
+        FinishLoading();
     }
 
     IEnumerator StopCoAlls()

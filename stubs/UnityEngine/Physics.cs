@@ -228,7 +228,9 @@ namespace UnityEngine
                         if (bodyOf[other] == body) continue;
                         Vector3 lo = other.Min, hi = other.Max;
                         if (!own.Any(c => c.Min.x < hi.x && lo.x < c.Max.x && c.Min.z < hi.z && lo.z < c.Max.z)) continue;
-                        if (hi.y >= bottom - touch && hi.y <= bottom - v.y * dt + touch) rest = Math.Max(rest ?? hi.y, hi.y);
+                        // Rests on a top it has reached this frame, or on one its middle is still above.
+                        bool above = own.Any(c => c.WorldCenter.y >= hi.y);
+                        if (hi.y >= bottom - touch && (hi.y <= bottom - v.y * dt + touch || above)) rest = Math.Max(rest ?? hi.y, hi.y);
                     }
                     if (rest.HasValue)
                     {

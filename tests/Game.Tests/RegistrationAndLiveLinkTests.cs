@@ -109,7 +109,7 @@ namespace Game.Tests
             server.Post("/gainGold", ("DeviceInfo", "someone"), ("gainGold", "5"), ("u_flag", "13"));
             server.Post("/Init", ("DeviceInfo", "another device"), ("my_country", "7"), ("u_Tendency", "T"));
             World.RunUntil(() => World.TextOf("Message") == "A new thief joined Brazil", 30, "the chat message in the banner");
-            Assert.Equal(1000f, World.Find("Strip").transform.position.x, 0);
+            Assert.Equal(1000, World.Find("Strip").transform.position.x, 0.001);
         }
 
         [Fact]

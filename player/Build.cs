@@ -53,11 +53,6 @@ namespace Player
             return c;
         }
 
-        public static AudioSource Sound(GameObject go, string clipName)
-        {
-            return go.With<AudioSource>(s => s.clip = Clip(clipName));
-        }
-
         public static AudioClip Clip(string name) { return new AudioClip { name = name }; }
 
         public static BoxCollider Box(GameObject go, Vector3 size, Vector3 center = default)

@@ -51,7 +51,6 @@ namespace UnityEngine
 
     public static class Screen
     {
-        public static int width { get { return 1080; } }
         public static int height { get { return 1920; } }
     }
 
@@ -69,7 +68,6 @@ namespace UnityEngine
         /// <summary>Where log lines go; standard output unless the player or a test says otherwise.</summary>
         public static Action<string> output = Console.WriteLine;
         public static void Log(object message) { output(message == null ? "Null" : message.ToString()); }
-        public static void LogWarning(object message) { Log(message); }
         public static void LogError(object message) { Log("Error: " + message); }
         public static void LogException(Exception e) { Log(e.GetType().Name + ": " + e.Message + "\n" + e.StackTrace); }
         public static void DrawLine(Vector3 start, Vector3 end, Color color) { }

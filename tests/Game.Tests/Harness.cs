@@ -59,6 +59,9 @@ namespace Game.Tests
     {
         public static readonly List<string> Log = new List<string>();
 
+        /// <summary>Points GAME_SERVER where nothing listens, so every post goes unanswered.</summary>
+        public static void NoServer() { Environment.SetEnvironmentVariable("GAME_SERVER", "http://127.0.0.1:9"); }
+
         /// <summary>A fresh start of the program in scene n.</summary>
         public static void Start(int scene)
         {

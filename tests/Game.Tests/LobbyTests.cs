@@ -42,7 +42,7 @@ namespace Game.Tests
         /// <summary>A lobby with no live link, so only the figures set here count.</summary>
         static CountryPopUpC PopupWith(string tpCount, string tnCount, string coins)
         {
-            System.Environment.SetEnvironmentVariable("GAME_SERVER", "http://127.0.0.1:9");
+            World.NoServer();
             World.Start(0);
             SceneManagerLoad(1);
             var info = new MstCountryInfo { CountryFlag = "13", CountryNameE = "Korea", TPCount = tpCount, TNCount = tnCount };
@@ -159,7 +159,7 @@ namespace Game.Tests
         [Fact]
         public void ShowShowsThePanelAndHidesItsChildPopups()
         {
-            System.Environment.SetEnvironmentVariable("GAME_SERVER", "http://127.0.0.1:9");
+            World.NoServer();
             World.Start(1);
             World.Run(0.1f);
             Assert.True(World.Find("Square").activeSelf);

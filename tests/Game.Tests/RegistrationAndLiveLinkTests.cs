@@ -74,8 +74,7 @@ namespace Game.Tests
         [Fact]
         public void NoClosesThePanelAndAnUnansweredYesStaysOnTheScreen()
         {
-            // Nothing listens there, so the post gets no reply.
-            System.Environment.SetEnvironmentVariable("GAME_SERVER", "http://127.0.0.1:9");
+            World.NoServer();
             World.Start(0);
             World.Run(0.1f);
 

@@ -22,7 +22,7 @@ namespace Game.Tests
 
         static void RoundWithoutServer(params string[] leftOut)
         {
-            System.Environment.SetEnvironmentVariable("GAME_SERVER", "http://127.0.0.1:9");
+            World.NoServer();
             World.Start(0);
             StartRound(leftOut);
         }
@@ -191,7 +191,7 @@ namespace Game.Tests
     {
         static Grid BuiltGrid()
         {
-            System.Environment.SetEnvironmentVariable("GAME_SERVER", "http://127.0.0.1:9");
+            World.NoServer();
             World.Start(2);
             EngineHost.Frame();
             return Object.FindObjectOfType<Grid>();

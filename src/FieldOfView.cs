@@ -43,6 +43,7 @@ public class FieldOfView : MonoBehaviour
         {
             yield return new WaitForSeconds(delay);
             FindItems();
+            if (!isPoliceMan) FindPoliceMen();
         }
     }
 

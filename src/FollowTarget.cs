@@ -69,12 +69,6 @@ public class FollowTarget : MonoBehaviour
         }
 
         transform.LookAt(target);
-
-        // playermove smoothing
-        Vector3 targetPos = target.position;
-        // After the offset move, a second lerp pulls the camera toward the target itself, so the
-        // offset is only partly kept.
-        transform.position = Vector3.Lerp(transform.position, targetPos, Time.deltaTime * smooth);
     }
 
     void CameraMovementForBack()

@@ -48,7 +48,7 @@ public class MasicStick : MonoBehaviour
             }
 
             // A player holding the key escapes on contact even without successfulExit.
-            if (isFindKey && isPlayer)
+            else if (isFindKey && isPlayer)
             {
                 UIManager.UI_INSTANCE.UpdateUIInfoPannel(enemy.myinfo,false);
                 enemy.isEscaped = true;

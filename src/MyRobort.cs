@@ -98,21 +98,16 @@ public class MyRobort : MonoBehaviour
         firebtnAnimator = GameObject.FindGameObjectWithTag("firebtn").GetComponent<Animator>();
         StartCoroutine(FIndTargetRepeat());
 
-        // Only non-player characters build the roster and look up the exit here. A character that
-        // starts as the player keeps myRobort null, so ChoosePlayer, DestroyObject and
-        // FindCloseTaget on it would throw, and so would the exit-distance UI in Update.
-        if (!isPlayer)
+        // Every character, the player too, builds the roster and looks up the exit here.
+        ExitPoint = GameObject.FindGameObjectWithTag("Exit").transform;
+        myRobort = new List<MyRobort>();
+        MyRobort[] tempRoborts;
+        tempRoborts = FindObjectsOfType<MyRobort>();
+        // The roster includes this character itself, so every loop over myRobort has to skip
+        // or tolerate self.
+        foreach (MyRobort m in tempRoborts)
         {
-            ExitPoint = GameObject.FindGameObjectWithTag("Exit").transform;
-            myRobort = new List<MyRobort>();
-            MyRobort[] tempRoborts;
-            tempRoborts = FindObjectsOfType<MyRobort>();
-            // The roster includes this character itself, so every loop over myRobort has to skip
-            // or tolerate self.
-            foreach (MyRobort m in tempRoborts)
-            {
-                myRobort.Add(m);
-            }
+            myRobort.Add(m);
         }
 
         bullets = GameObject.FindGameObjectWithTag("bullets").transform;
@@ -207,7 +202,6 @@ public class MyRobort : MonoBehaviour
         #endregion
 
         #region distance to exit UI
-        // ExitPoint is only assigned for characters that were not the player at Start.
         if (!isPoliceMan)
         {
             float tempDis = Vector3.Distance(transform.position, ExitPoint.position);
@@ -238,12 +232,12 @@ public class MyRobort : MonoBehaviour
         }
         #endregion 
 
-        // successfulExit is set once and never cleared here. Reaching the Exit target marks it
-        // permanently.
+        // successfulExit is set once and never cleared here. Coming within the reach at which boxes
+        // are opened of the Exit target marks it permanently.
         if (currentTarget == null)
             return;
 
-        if(currentTarget.tag == "Exit"){
+        if(currentTarget.tag == "Exit" && Vector3.Distance(transform.position, currentTarget.position) < fv.viewRadius / 1.5f){
             successfulExit = true;
         }
     }
@@ -733,12 +727,12 @@ public class MyRobort : MonoBehaviour
     //플레이어의 위치를 제한해놓은것 맵밖으로 튕겨져나가지 못하도록
     private void LimitedPoint()
     {
-        // Above local y 5 the vertical speed is eased toward 2 instead of cut off. Lerp with t
-        // equal to deltaTime keeps about deltaTime of the current velocity.
+        // Above local y 5 the vertical speed is eased toward -2, so the character sinks back. Lerp
+        // with t equal to deltaTime keeps about deltaTime of the current velocity.
         if (transform.localPosition.y > 5)
         {
             float tempYpos = myRoborRigid.velocity.y;
-            tempYpos = Mathf.Lerp(2f, tempYpos, Time.deltaTime);
+            tempYpos = Mathf.Lerp(-2f, tempYpos, Time.deltaTime);
             Vector3 tempVec3 = new Vector3(myRoborRigid.velocity.x, tempYpos, myRoborRigid.velocity.z);
             myRoborRigid.velocity = tempVec3;
         }
@@ -856,8 +850,9 @@ public class MyRobort : MonoBehaviour
                                 _distanceTargetPos = tresureBoxes[j].transform;
 
                                 // The nearest-distance bound still tightens when a box is skipped
-                                // for being taken, so a farther untaken box can remain the answer.
-                                if (_distanceTargetPos != myRobort[i].currentTarget)
+                                // for being taken by any other active character, so a farther
+                                // untaken box can remain the answer.
+                                if (!myRobort.Exists(r => r != null && r != this && !r.isGameOver && r.currentTarget == _distanceTargetPos))
                                     _myTargetPos = _distanceTargetPos;
                             }
                         }
@@ -1016,8 +1011,8 @@ public class MyRobort : MonoBehaviour
         float tempNum = 0;
         float distance = 0;
 
-        // Only living seen hiders within 20 units count. With none, the result is (0,1,0) rather
-        // than zero, which RobortMoving still treats as a target.
+        // Only living seen hiders within 20 units count. With none, the result stays zero, which
+        // RobortMoving treats as no target.
         float _distanceToTarget = 20; 
 
         foreach (Transform i in fv.enemyTargets)
@@ -1034,6 +1029,9 @@ public class MyRobort : MonoBehaviour
                 }
             }
         }
+
+        if (result == Vector3.zero)
+            return result;
 
         Vector3 tempcloseTarget = new Vector3(result.x, 1 , result.z);
 

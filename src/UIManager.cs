@@ -359,7 +359,7 @@ public class UIManager : MonoBehaviour
                 tempCount++;
             }
 
-            tempEscapedPrefab.transform.SetParent( escapedprefabsParent.transform);
+            tempEscapedPrefab.transform.SetParent( escapedprefabsParent.transform, false);
         }
 
         CatchCountText.text = string.Empty + tempCount;
@@ -418,6 +418,9 @@ public class UIManager : MonoBehaviour
                 _robots.Add(robots[i]);
             }
         }
+
+        if (_robots.Count == 0)
+            return;
 
         // Wraps to the first robot after the last one, and also when the list has shrunk since the
         // previous press.

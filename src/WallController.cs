@@ -59,8 +59,8 @@ public class WallController : MonoBehaviour
 
             GetComponent<Renderer>().material.color = new Color(r, g, b, a);
 
-            // GetHitted starts alpha at its end value, so the first step crosses the bound and the
-            // transition ends that same frame. A fade-out is then clamped to mini_a.
+            // GetHitted starts alpha at the opposite end, and the transition ends once it crosses
+            // the bound. A fade-out is then clamped to mini_a.
             if (a < mini_a || a > 1f)
             {
                 isTransition = false;
@@ -89,7 +89,7 @@ public class WallController : MonoBehaviour
         isTransition = true;
         isHitted = _isHitted;
 
-        a = isHitted ? mini_a : 1f;
+        a = isHitted ? 1f : mini_a;
     }
 
     void OnCollisionEnter(Collision collision)
@@ -179,6 +179,7 @@ public class WallController : MonoBehaviour
                 if (CalWallHP != null)
                 {
                     StopCoroutine(CalWallHP);
+                    CalWallHP = null;
                     policeR = null;
                 }
             }

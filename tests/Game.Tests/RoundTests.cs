@@ -40,6 +40,7 @@ namespace Game.Tests
             using var server = new GameServer();
             World.RegisterIntoLobby();
             UIManager ui = StartRound();
+            World.Find("Canvas").transform.localScale = Vector3.one * 0.5f;
 
             Assert.Equal(3, RowStatuses().Length);
             Text count = World.Find<Text>("Count");
@@ -49,6 +50,7 @@ namespace Game.Tests
             Assert.All(Object.FindObjectsOfType<MyRobort>(), r => Assert.False(r.isGameOver));
             World.RunUntil(() => Robot("Runner1").isPlayer, 10, "a runner handed to the player");
             World.RunUntil(() => World.Find("RewardPannel").activeSelf, 130, "the reward panel");
+            Assert.All(EngineHost.FindAll("EscapedRow(Clone)"), row => Assert.Equal(Vector3.one, row.transform.localScale));
 
             MyRobort[] runners = new[] { "Runner1", "Runner2", "Runner3" }.Select(Robot).ToArray();
             int escapedCoins = runners.Where(r => r.isEscaped).Sum(r => r.myPocket);
@@ -67,14 +69,21 @@ namespace Game.Tests
         {
             RoundWithoutServer("Police");
             GameObject notice = World.Find("FoundTheKey");
-            bool noticeShown = false;
+            Vector3 exit = World.Find("Exit").transform.position;
+            MyRobort[] runners = new[] { "Runner1", "Runner2", "Runner3" }.Select(Robot).ToArray();
+            bool noticeShown = false, exitedFarAway = false;
 
-            World.RunUntil(() => (noticeShown |= notice.activeSelf) && RowStatuses().Count(s => s == "Escaped") == 2, 120, "two runners to escape");
+            World.RunUntil(() =>
+            {
+                exitedFarAway |= runners.Any(r => r.successfulExit && !r.isEscaped && Vector3.Distance(r.transform.position, exit) > 3);
+                return (noticeShown |= notice.activeSelf) && RowStatuses().Count(s => s == "Escaped") == 2;
+            }, 120, "two runners to escape");
+            Assert.False(exitedFarAway);
 
             Assert.All(GameObject.FindGameObjectsWithTag("tresure_box"), b => Assert.True(b.GetComponent<TresureBox>().isDone));
-            Assert.Equal(150, new[] { "Runner1", "Runner2", "Runner3" }.Sum(n => Robot(n).myPocket));
+            Assert.Equal(150, runners.Sum(r => r.myPocket));
             Assert.All(GameObject.FindGameObjectsWithTag("tresure_box"), b => Assert.True(b.transform.GetChild(0).GetChild(0).gameObject.activeSelf));
-            Assert.Contains("50 (coins)", World.Find("InfoPannel").GetComponentsInChildren<Text>().Select(t => t.text));
+            Assert.All(runners.Where(r => r.myPocket > 0), r => Assert.Contains(r.myPocket + " (coins)", r.myinfo.GetComponentsInChildren<Text>().Select(t => t.text)));
         }
 
         [Fact]
@@ -82,7 +91,12 @@ namespace Game.Tests
         {
             RoundWithoutServer("Runner1", "Runner3");
             GameObject wall = World.Find("wall_19_10").transform.GetChild(0).gameObject;
-            World.Find("Police").transform.position = new Vector3(8.8f, 1, 0.5f);
+            Transform police = World.Find("Police").transform;
+            police.position = new Vector3(8.8f, 1, 0.5f);
+            World.Run(0.3f);
+            police.position = new Vector3(7.5f, 1, 0.5f);
+            World.Run(0.2f);
+            police.position = new Vector3(8.8f, 1, 0.5f);
 
             World.Run(3.1f);
             Assert.True(wall);
@@ -142,6 +156,7 @@ namespace Game.Tests
 
             World.Run(1.5f);
             Vector3 cam = cc.currentCamera.transform.position;
+            Assert.Equal(cc.height, cam.y, 0.01);
             Renderer near = GameObject.FindGameObjectsWithTag("wall").Select(w => w.GetComponent<Renderer>())
                 .OrderBy(r => Vector3.Distance(r.transform.position, cam)).First();
             Assert.Equal(0.3, near.material.color.a, 0.001);
@@ -164,6 +179,34 @@ namespace Game.Tests
             World.Run(0.5f);
             Assert.False(World.Find("FadeCover").activeSelf);
             Assert.False(World.Find("GameOverPanel").activeSelf);
+        }
+
+        [Fact]
+        public void RunnersSeePoliceAndAPoliceHoldsItsWayAfterACatchARunnerStartingAsThePlayerPlaysAndAFlyingOneComesDown()
+        {
+            World.NoServer();
+            World.Start(0);
+            SceneManager.LoadScene(2);
+            EngineHost.Frame();
+            Robot("Runner1").isPlayer = true;
+            MyRobort police = Robot("Police");
+            World.Find("Runner2").transform.position = new Vector3(-2.5f, 1, 4.5f);
+            police.transform.position = new Vector3(-2.5f, 1, 6.5f);
+            police.transform.rotation = Quaternion.Euler(0, 180, 0);
+            World.Run(0.6f);
+            Assert.Contains(police.transform, World.Find<FieldOfView>("Runner2").policeMans);
+
+            World.RunUntil(() => !police.isGameOver, 10, "START");
+            Robot("Runner3").transform.position = new Vector3(-2.5f, 7, -1.5f);
+            World.RunUntil(() => Robot("Runner2").isGameOver, 10, "the police to catch Runner2");
+            for (int f = 0; f < 30; f++)
+            {
+                EngineHost.Frame();
+                Assert.NotEqual(new Vector3(0, 1, 0), police.destination);
+            }
+            Assert.True(Robot("Runner3").transform.position.y < 5);
+            Assert.EndsWith("(m)", Robot("Runner1").myinfo.GetComponentsInChildren<Text>().First(t => t.name == "Distance").text);
+            Assert.False(World.Logged("Exception"));
         }
 
         [Fact]

@@ -303,7 +303,7 @@ public class CountryPopUpC : MonoBehaviour
     #region GetInfoAgin
     private void OnDisable()
     {
-        StopCoroutine(GetInfoAgin());
+        StopCoroutine(InfoWithInterval);
         if (InfoWithInterval == null)
             InfoWithInterval = null;
     }

@@ -130,6 +130,7 @@ public class Init : MonoBehaviour
         Debug.Log(www.text);
 
         string confirmStr = www.text;
+        www.Dispose();
         // Without the trim, trailing whitespace or a newline in the reply would fail the exact
         // comparison.
         confirmStr = confirmStr.Trim();

@@ -63,11 +63,14 @@ public class MatchingSystem : MonoBehaviour
     #region Show and Close Timer
     public void ShowTimerPannel()
     {
+        // A show or hide still running, and its countdown, give way to this one.
+        StopAllCoroutines();
         showAniRoutine = StartCoroutine(SetActiveTureAndFalse(true));
     }
 
     public void HideTimerPannel()
     {
+        StopAllCoroutines();
         showAniRoutine = StartCoroutine(SetActiveTureAndFalse(false));
     }
 

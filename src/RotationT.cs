@@ -18,6 +18,7 @@ public class RotationT : MonoBehaviour
     public bool isLoadingBack = false;
 
     Coroutine SetLoadingText;
+    Coroutine stopCoAlls;
     string msg;
 
     bool isStop;
@@ -149,6 +150,9 @@ public class RotationT : MonoBehaviour
             subLoadingP.SetActive(true);
         }
 
+        // A finish still winding down would hide the overlay of this new loading.
+        if (stopCoAlls != null) StopCoroutine(stopCoAlls);
+
         isStop = true;
         isLoading = true;
         isLoadingBack = false;
@@ -189,7 +193,7 @@ public class RotationT : MonoBehaviour
 
         // The delays here add up to 3.5 s before the panel and text are cleared, and the fade
         // inside takes 1.25 s.
-        StartCoroutine(StopCoAlls());
+        stopCoAlls = StartCoroutine(StopCoAlls());
     }
 
     IEnumerator FinishAfterTransition()

@@ -226,6 +226,8 @@ public class WebDB : MonoBehaviour {
         string data = w_request.text; // 일렬로 늘어 서 있음
 
         string[] splitData = data.Split(sC);
+        // A failed request or a short reply keeps the user info there is.
+        if (splitData.Length < 12) yield break;
 
         // 유요한 자원일 수 있게 다시 초기화
         TuserInfo = null; 
@@ -350,7 +352,7 @@ public class WebDB : MonoBehaviour {
 
         yield return www;
 
-        string newMsg = "My Power Up";
+        string newMsg = string.IsNullOrEmpty(www.error) ? "My Power Up" : www.error;
         rotationT.SetMsg(newMsg);
 
         rotationT.FinishLoading();
@@ -380,6 +382,7 @@ public class WebDB : MonoBehaviour {
         string data = w_request.text;
 
         string[] splitData = data.Split(s_c);
+        if (splitData.Length < 24) yield break;
 
         MstCountryInfo mstCountryInfo = new MstCountryInfo();
 

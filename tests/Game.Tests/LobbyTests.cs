@@ -35,6 +35,9 @@ namespace Game.Tests
             Assert.True(World.Find("LoadingBackImg").activeSelf);
 
             World.RunUntil(() => World.TextOf("LoadingText") == "My Power Up", 20, "My Power Up");
+            World.Click("Matching");
+            World.Run(2.5f);
+            Assert.True(World.Find("LoadingBackImg").activeSelf);
             World.RunUntil(() => World.TextOf("countryMoney") == "2000 Coins", 20, "the country's new coins");
             Assert.Equal(8000, server.Coins());
         }
@@ -120,6 +123,11 @@ namespace Game.Tests
             Assert.False(World.Find("TimerPanel").activeSelf);
             Assert.False(webdb.GetMatchingInfo());
             Assert.Equal("00:00", webdb.GetMathcingCountDown());
+            World.Click("Matching");
+            World.RunUntil(() => World.Find("TimerPanel").activeSelf, 20, "the timer panel again");
+            World.Click("CloseMatching");
+            World.Run(1.1f);
+            Assert.False(webdb.GetMatchingInfo());
 
             Input.PressKey(KeyCode.Escape);
             World.Run(0.1f);

@@ -233,7 +233,7 @@ public class MyRobort : MonoBehaviour
         #endregion 
 
         // successfulExit is set once and never cleared here. Coming within the reach at which boxes
-        // are opened of the Exit target marks it permanently.
+        // are opened (viewRadius / 1.5) of the Exit target marks it permanently.
         if (currentTarget == null)
             return;
 

@@ -29,6 +29,8 @@ namespace Game.Tests
 
         static MyRobort Robot(string name) { return World.Find<MyRobort>(name); }
 
+        static MyRobort[] Runners() { return new[] { "Runner1", "Runner2", "Runner3" }.Select(Robot).ToArray(); }
+
         static string[] RowStatuses()
         {
             return World.Find("InfoPannel").GetComponentsInChildren<Text>().Where(t => t.name == "Status").Select(t => t.text).ToArray();
@@ -52,7 +54,7 @@ namespace Game.Tests
             World.RunUntil(() => World.Find("RewardPannel").activeSelf, 130, "the reward panel");
             Assert.All(EngineHost.FindAll("EscapedRow(Clone)"), row => Assert.Equal(Vector3.one, row.transform.localScale));
 
-            MyRobort[] runners = new[] { "Runner1", "Runner2", "Runner3" }.Select(Robot).ToArray();
+            MyRobort[] runners = Runners();
             int escapedCoins = runners.Where(r => r.isEscaped).Sum(r => r.myPocket);
             Assert.Equal(runners.Count(r => !r.isEscaped).ToString(), World.TextOf("CatchCount"));
             World.RunUntil(() => World.TextOf("TotalCoins") == escapedCoins.ToString(), 30, "the coin count");
@@ -70,7 +72,7 @@ namespace Game.Tests
             RoundWithoutServer("Police");
             GameObject notice = World.Find("FoundTheKey");
             Vector3 exit = World.Find("Exit").transform.position;
-            MyRobort[] runners = new[] { "Runner1", "Runner2", "Runner3" }.Select(Robot).ToArray();
+            MyRobort[] runners = Runners();
             bool noticeShown = false, exitedFarAway = false;
 
             World.RunUntil(() =>

@@ -266,11 +266,8 @@ public class CountryPopUpC : MonoBehaviour
     int CalUserPower()
     {
         int returnINT = 0;
-        float tempF = 0;
 
-        string userContribution = userInfo.ut_contribution;
         string userGiveGold = userInfo.uc_gv_coins;
-        string userGiveTime = userInfo.uc_gv_coins;
         string userTendency = userInfo.u_Tendency;
         string userTP = userInfo.u_TPCount;
         string userTN = userInfo.u_TNCount;
@@ -280,13 +277,11 @@ public class CountryPopUpC : MonoBehaviour
 
         if (userTendency == "T")
         {
-            tempF = 100 * (userTN_INT);
-            returnINT = (int)tempF;
+            returnINT = 100 * userTN_INT;
         }
         else
         {
-            tempF = 100 * (userTP_INT);
-            returnINT = (int)tempF;
+            returnINT = 100 * userTP_INT;
         }
 
 

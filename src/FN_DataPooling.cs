@@ -36,7 +36,7 @@ public class DataPooling : MonoBehaviour
 
             for (int i = 0; i < preSize; i++)
             {
-                GameObject lbj = Instantiate(preObj) as GameObject;
+                GameObject lbj = Instantiate(preObj);
 
                 lbj.transform.SetParent( parent.transform);
 
@@ -56,7 +56,7 @@ public class DataPooling : MonoBehaviour
 
             for (int i = 0; i < preSize; i++)
             {
-                GameObject lbj = Instantiate(preObj) as GameObject;
+                GameObject lbj = Instantiate(preObj);
 
                 lbj.transform.SetParent(_parent.transform);
 

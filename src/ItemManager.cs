@@ -61,7 +61,7 @@ public class ItemManager : MonoBehaviour
         {
             if (items[i].name == _itemName)
             {
-                item = Instantiate(items[i]) as GameObject;
+                item = Instantiate(items[i]);
                 break;
             }
         }

@@ -90,7 +90,7 @@ public class UIManager : MonoBehaviour
             {
                 // SetParent keeps world scale by default, so the row's scale is reset to one to
                 // fit the panel's layout.
-                GameObject tempObj = GameObject.Instantiate(infoPrefab) as GameObject;
+                GameObject tempObj = GameObject.Instantiate(infoPrefab);
                 tempObj.transform.SetParent(infoPannel.transform);
                 tempObj.transform.localScale = Vector3.one;
                 // set info pannel
@@ -347,7 +347,7 @@ public class UIManager : MonoBehaviour
 
         for (int i=0;i< s_totalCoins.Count; i++)
         {
-            GameObject tempEscapedPrefab = GameObject.Instantiate(escapedPrefab) as GameObject;
+            GameObject tempEscapedPrefab = GameObject.Instantiate(escapedPrefab);
             tempEscapedPrefab.transform.GetChild(2).GetComponent<Text>().text = string.Empty + s_totalCoins[i];
 
             // Escaped runners keep the prefab's own status text; only caught runners are rewritten

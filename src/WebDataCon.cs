@@ -15,7 +15,7 @@ public class WebDataCon : MonoBehaviour
         {
             if (WebDataCon_instance == null)
             {
-                WebDataCon_instance = FindObjectOfType(typeof(WebDataCon)) as WebDataCon;
+                WebDataCon_instance = FindObjectOfType<WebDataCon>();
             }
             return WebDataCon_instance;
         }

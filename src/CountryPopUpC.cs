@@ -217,9 +217,7 @@ public class CountryPopUpC : MonoBehaviour
 
     string GetMycoinsString(string _myCoinsText)
     {
-        string tempSTR = _myCoinsText;
-
-        string[] parts = tempSTR.Split('(', ')');
+        string[] parts = _myCoinsText.Split('(', ')');
 
         int whereNum = 0;
         for(int i = 0; i < parts.Length; i++)

@@ -34,8 +34,7 @@ public class FollowTarget : MonoBehaviour
 
     public void GetName()
     {
-        string name = this.transform.name;
-        cameraName = name;
+        cameraName = this.transform.name;
     }
 
     public void SetPropertices(float _smooth, float _height, float _distanceZ, float _dispaerRadius)
@@ -78,7 +77,6 @@ public class FollowTarget : MonoBehaviour
 
         // Height is a world Y value, not an offset from the target.
         Vector3 Destination = new Vector3(playerTargetX, height, playerTargetZ - distanceZ);
-        float currentDist = Vector3.Distance(target.position, transform.position);
 
         transform.position = Vector3.Lerp(transform.position, Destination, Time.deltaTime * smooth);
     }
@@ -89,7 +87,6 @@ public class FollowTarget : MonoBehaviour
         float playerTargetZ = target.position.z;
 
         Vector3 Destination = new Vector3(playerTargetX - distanceZ, height, playerTargetZ);
-        float currentDist = Vector3.Distance(target.position, transform.position);
 
         transform.position = Vector3.Lerp(transform.position, Destination, Time.deltaTime * smooth);
     }
@@ -100,7 +97,6 @@ public class FollowTarget : MonoBehaviour
         float playerTargetZ = target.position.z;
 
         Vector3 Destination = new Vector3(playerTargetX + distanceZ, height, playerTargetZ);
-        float currentDist = Vector3.Distance(target.position, transform.position);
 
         transform.position = Vector3.Lerp(transform.position, Destination, Time.deltaTime * smooth);
     }
@@ -111,7 +107,6 @@ public class FollowTarget : MonoBehaviour
         float playerTargetZ = target.position.z;
 
         Vector3 Destination = new Vector3(playerTargetX, height, playerTargetZ + distanceZ);
-        float currentDist = Vector3.Distance(target.position, transform.position);
 
         transform.position = Vector3.Lerp(transform.position, Destination, Time.deltaTime * smooth);
     }
@@ -130,7 +125,6 @@ public class FollowTarget : MonoBehaviour
     {
         // Sweeps a sphere of dispearRadius upward so walls touching the camera position are found.
         RaycastHit[] hits = Physics.SphereCastAll(transform.position, dispearRadius, Vector3.up, dispearRadius);
-        List<RaycastHit> hitpoints = new List<RaycastHit>();
         List<GameObject> target_list = new List<GameObject>();
 
         for (int i = 0; i < hits.Length; i++)
@@ -155,15 +149,12 @@ public class FollowTarget : MonoBehaviour
 
     void ComeBackRenderersNew(List<GameObject> _currentHitList)
     {
-        // The same list object as the argument. Walls that were faded last time and are no longer
-        // hit get full alpha again.
-        List<GameObject> tempList = _currentHitList;
-
+        // Walls that were faded last time and are no longer hit get full alpha again.
         if (oldRAyNewCast.Count > 0)
         {
             foreach (GameObject tGameObjcet in oldRAyNewCast)
             {
-                if (!tempList.Contains(tGameObjcet))
+                if (!_currentHitList.Contains(tGameObjcet))
                 {
                     tGameObjcet.GetComponent<Renderer>().material.color = new Color(1, 1, 1, 1);
                 }

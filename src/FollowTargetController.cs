@@ -34,11 +34,8 @@ public class FollowTargetController : MonoBehaviour
         if (thisRobort.isGameOver) return;
         if (!thisRobort.isPlayer) return;
 
-        float tempX = target.position.x;
-        float tempZ = target.position.z;
-        Vector3 tempPos = new Vector3(tempX, height, tempZ + distanceZ);
+        Vector3 tempPos = new Vector3(target.position.x, height, target.position.z + distanceZ);
 
-        float distPerceived = Vector3.Distance(target.position, transform.position);
         // Exponential follow: with smooth 8 at 60 fps, each frame covers about 13% of the
         // remaining gap.
         transform.position = Vector3.Lerp(transform.position, tempPos, Time.deltaTime * smooth);

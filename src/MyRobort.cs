@@ -92,7 +92,7 @@ public class MyRobort : MonoBehaviour
 
         // The return value is unused. The call exists to fill Gun_point, bulletStartPoint and
         // bulletEndPoint, which every firing method dereferences.
-        Transform fff = FindGunPoint(transform);
+        FindGunPoint(transform);
 
         //action Btn Animator
         firebtnAnimator = GameObject.FindGameObjectWithTag("firebtn").GetComponent<Animator>();
@@ -101,11 +101,9 @@ public class MyRobort : MonoBehaviour
         // Every character, the player too, builds the roster and looks up the exit here.
         ExitPoint = GameObject.FindGameObjectWithTag("Exit").transform;
         myRobort = new List<MyRobort>();
-        MyRobort[] tempRoborts;
-        tempRoborts = FindObjectsOfType<MyRobort>();
         // The roster includes this character itself, so every loop over myRobort has to skip
         // or tolerate self.
-        foreach (MyRobort m in tempRoborts)
+        foreach (MyRobort m in FindObjectsOfType<MyRobort>())
         {
             myRobort.Add(m);
         }
@@ -136,11 +134,9 @@ public class MyRobort : MonoBehaviour
         //내가 왔다는것을 알림
         for (int i = 0; i < myRobort.Count; ++i)
         {
-            MyRobort tempRobort;
-            tempRobort = myRobort[i];
-            if (tempRobort.isPlayer)
+            if (myRobort[i].isPlayer)
             {
-                tempRobort.isPlayer = false;
+                myRobort[i].isPlayer = false;
             }
         }
 
@@ -593,8 +589,7 @@ public class MyRobort : MonoBehaviour
         }
 
         // Move the player in world space
-        Vector3 mydir = Vector3.zero;
-        mydir = inputDir * playerSpeed * Time.deltaTime;
+        Vector3 mydir = inputDir * playerSpeed * Time.deltaTime;
 
         //폴리스맨이나 플레이어가 마무작이 비비적 거리지 못하도록 velocity를
         //무조건 0으로 만든다. 
@@ -650,8 +645,7 @@ public class MyRobort : MonoBehaviour
         }
 
         // Move the player in world space
-        Vector3 mydir = Vector3.zero;
-                mydir = inputDir * playerSpeed * Time.deltaTime;
+        Vector3 mydir = inputDir * playerSpeed * Time.deltaTime;
         movePoint.Translate(mydir, Space.World);
     }
 
@@ -659,7 +653,6 @@ public class MyRobort : MonoBehaviour
     void MouseRotation()
     {
         float x = Input.GetAxis("Mouse X") * mouseSensitivity;
-        float y = Input.GetAxis("Mouse Y") * mouseSensitivity;
         transform.localRotation *= Quaternion.Euler(0, x, 0);
 
     }
@@ -909,7 +902,6 @@ public class MyRobort : MonoBehaviour
         else
         {
 
-            Vector2 _nowPos = new Vector2(transform.position.x, transform.position.z);
             if (behavCheck)
             {
                 RobortMoving();
@@ -1008,8 +1000,6 @@ public class MyRobort : MonoBehaviour
     Vector3 FindCloseEnemyTagets()
     {
         Vector3 result = Vector3.zero;
-        float tempNum = 0;
-        float distance = 0;
 
         // Only living seen hiders within 20 units count. With none, the result stays zero, which
         // RobortMoving treats as no target.
@@ -1033,10 +1023,7 @@ public class MyRobort : MonoBehaviour
         if (result == Vector3.zero)
             return result;
 
-        Vector3 tempcloseTarget = new Vector3(result.x, 1 , result.z);
-
-        result = tempcloseTarget;
-        return result;
+        return new Vector3(result.x, 1 , result.z);
     }
 
     #endregion Fight
@@ -1050,8 +1037,6 @@ public class MyRobort : MonoBehaviour
     Vector3 FindCloseTaget()
     {
         Vector3 result = Vector3.zero;
-        float tempNum = 0;
-        float distance = 0;
 
         float _distanceToTarget = 20;
 
@@ -1066,9 +1051,7 @@ public class MyRobort : MonoBehaviour
         }
 
         //초기화
-        Vector3 tempcloseTarget = new Vector3(result.x, 1 , result.z);
-
-        result = tempcloseTarget;
+        result = new Vector3(result.x, 1 , result.z);
 
         for (int i = 0; i < myRobort.Count; ++i)
         {

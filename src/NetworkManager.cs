@@ -140,9 +140,7 @@ public class NetworkManager : MonoBehaviour
         // Moves 100 world units per second to the left, for example about 1.67 units per frame at
         // 60 fps. Once x is below 200 it jumps back and shows the next message.
         topMsgChild.transform.position += Vector3.left * 100.0f * Time.deltaTime;
-        var tempX = topMsgChild.transform.position.x;
-
-        if (tempX < 200)
+        if (topMsgChild.transform.position.x < 200)
         {
             topMsgChild.transform.position = initTopMsgChildVect;
             SetText();
@@ -161,22 +159,19 @@ public class NetworkManager : MonoBehaviour
 
         socket.On("chat", (data) =>
         {
-            MsgData tempData = new MsgData();
-            tempData = JsonUtility.FromJson<MsgData>(data);
+            MsgData tempData = JsonUtility.FromJson<MsgData>(data);
             msgQ.Enqueue(tempData);
         });
         //잠수함 커넥터 수 갱신 요청
         socket.On("Connectors", (data) =>
         {
-            MsgData tempData = new MsgData();
-            tempData = JsonUtility.FromJson<MsgData>(data);
+            MsgData tempData = JsonUtility.FromJson<MsgData>(data);
             webdb.SetConnectorsCount(tempData.msg);
         });
 
         socket.On("transInfo", (data) =>
         {
-            UserInfo initInfo = new UserInfo();
-            initInfo = JsonUtility.FromJson<UserInfo>(data);
+            UserInfo initInfo = JsonUtility.FromJson<UserInfo>(data);
 
             if (webdb != null)
             {

@@ -175,10 +175,9 @@ public class RotationT : MonoBehaviour
             return;
         }
 
-        string tMsg = msg;
         // An empty message falls back to "complete". Once this is set, it stays as msg until
         // SetMsg is called again.
-        if (tMsg == null || tMsg == string.Empty) msg = "complete";
+        if (msg == null || msg == string.Empty) msg = "complete";
         isLoading = true;
 
         if (SetLoadingText != null)

@@ -292,10 +292,8 @@ public class WebDB : MonoBehaviour {
         string u_flag = TuserInfo.my_country;
 
 
-        string en_flag = string.Empty;
-
         byte[] bytes = System.Text.Encoding.Default.GetBytes(u_flag);
-        en_flag = System.Text.Encoding.UTF8.GetString(bytes);
+        string en_flag = System.Text.Encoding.UTF8.GetString(bytes);
         en_flag = en_flag.Trim('?');
 
         WWWForm wwf = new WWWForm();
@@ -314,13 +312,7 @@ public class WebDB : MonoBehaviour {
 
     public void CallUpdateByUsers(string _flag, int _givingGold, int _userPower, string _updatePath, string _tpCount, string _tnCount)
     {
-        int givingGold = _givingGold;
-        int userPower = _userPower;
-        string updatePath = _updatePath;
-        string TPCount = _tpCount;
-        string TNCount = _tnCount;
-        string u_flag = _flag;
-        StartCoroutine(SetUpdateByUsers(u_flag, givingGold, userPower, updatePath, TPCount, TNCount));
+        StartCoroutine(SetUpdateByUsers(_flag, _givingGold, _userPower, _updatePath, _tpCount, _tnCount));
     }
     IEnumerator SetUpdateByUsers(string _flag, int _givingGold, int _userPower, string _updatePath, string _tpCount, string tnCount)
     {
@@ -331,9 +323,6 @@ public class WebDB : MonoBehaviour {
         string givingGold = _givingGold.ToString();
         string userPower = _userPower.ToString();
         string u_flag = _flag;
-        string updatePath = _updatePath;
-        string TPCount = _tpCount;
-        string TNCount = tnCount;
 
         byte[] bytes = System.Text.Encoding.Default.GetBytes(u_flag);
         u_flag = System.Text.Encoding.UTF8.GetString(bytes);
@@ -344,9 +333,9 @@ public class WebDB : MonoBehaviour {
         wwf.AddField("givingGold", givingGold);
         wwf.AddField("userPower", userPower);
         wwf.AddField("u_flag", u_flag);
-        wwf.AddField("updatePath", updatePath);
-        wwf.AddField("TPCount", TPCount);
-        wwf.AddField("TNCount", TNCount);
+        wwf.AddField("updatePath", _updatePath);
+        wwf.AddField("TPCount", _tpCount);
+        wwf.AddField("TNCount", tnCount);
 
         WWW www = new WWW(UpdateByUsersUrl, wwf);
 
@@ -366,14 +355,11 @@ public class WebDB : MonoBehaviour {
 
     IEnumerator SelectDetailCountryInfo(string _flag, CountryPopUpC _countryPopUpC, bool _isMycountryInfo)
     {
-        string s_url = selectUrl;
-        string pk_flag = _flag;
-
         WWWForm wwf = new WWWForm();
 
-        wwf.AddField("CountryFlag", pk_flag);
+        wwf.AddField("CountryFlag", _flag);
 
-        WWW w_request = new WWW(s_url, wwf);
+        WWW w_request = new WWW(selectUrl, wwf);
 
         yield return w_request;
 
@@ -433,7 +419,6 @@ public class WebDB : MonoBehaviour {
     {
         List<NormalCountry> tempCountryList = new List<NormalCountry>();
 
-        string s_url = selectUrl;
         string pk_flag = "0";
         string Master = "Master";
         WWWForm wwf = new WWWForm();
@@ -441,7 +426,7 @@ public class WebDB : MonoBehaviour {
         wwf.AddField("CountryFlag", pk_flag);
         wwf.AddField("Master", Master);
 
-        WWW w_request = new WWW(s_url, wwf);
+        WWW w_request = new WWW(selectUrl, wwf);
 
         yield return w_request;
 
@@ -569,8 +554,6 @@ public class WebDB : MonoBehaviour {
         WWW www = new WWW(matchingUrl, wwf);
 
         yield return www;
-
-        string msg = www.text;
 
         yield return new WaitForSeconds(2);
 

@@ -7,7 +7,7 @@ using DG.Tweening;
 
 public class EnvironmentR : MonoBehaviour
 {
-    string[] tempStr = { "right" , "left" , "forward" , "back" };
+    string[] dirNames = { "right" , "left" , "forward" , "back" };
 
     float initX = 50;
     float initY = 50;
@@ -119,12 +119,12 @@ public class EnvironmentR : MonoBehaviour
         float x = 0;
         float y = 0;
 
-        for (int i = 0; i < tempStr.Length; i++)
+        for (int i = 0; i < dirNames.Length; i++)
         {
-            List<Transform> tempTT = new List<Transform>();
-            GameObject tempDiretionFolder = new GameObject();
+            List<Transform> dirCubes = new List<Transform>();
+            GameObject dirFolder = new GameObject();
 
-            switch (tempStr[i])
+            switch (dirNames[i])
             {
                 case "right":
                     x = initX;
@@ -145,19 +145,19 @@ public class EnvironmentR : MonoBehaviour
             }
 
             //createfolder
-            tempDiretionFolder.name = "Dir_" + tempStr[i];
-            tempDiretionFolder.transform.SetParent(transform);
-            tempDiretionFolder.transform.localPosition = new Vector3(x, 0 , y);
+            dirFolder.name = "Dir_" + dirNames[i];
+            dirFolder.transform.SetParent(transform);
+            dirFolder.transform.localPosition = new Vector3(x, 0 , y);
 
             //create cubes in current dir
             for (int j = 0; j < cubeCount; j++)
             {
                 GameObject temp = Instantiate(cubePrefab);
                 temp.name = "cube_" + j;
-                temp.transform.SetParent(tempDiretionFolder.transform);
+                temp.transform.SetParent(dirFolder.transform);
 
                 float highPosY = 6;
-                switch (tempStr[i])
+                switch (dirNames[i])
                 {
                     case "right":
                         temp.transform.localPosition = new Vector3(0, highPosY, -j);
@@ -181,10 +181,10 @@ public class EnvironmentR : MonoBehaviour
                         temp.transform.localPosition.z);
                 }
 
-                tempTT.Add(temp.transform);
+                dirCubes.Add(temp.transform);
             }
 
-            allDir.Add(tempTT);
+            allDir.Add(dirCubes);
         }
 
     }

@@ -36,11 +36,11 @@ public class DataPooling : MonoBehaviour
 
             for (int i = 0; i < preSize; i++)
             {
-                GameObject lbj = Instantiate(preObj);
+                GameObject obj = Instantiate(preObj);
 
-                lbj.transform.SetParent( parent.transform);
+                obj.transform.SetParent( parent.transform);
 
-                ObjectInstance newObj = new ObjectInstance(lbj);
+                ObjectInstance newObj = new ObjectInstance(obj);
                 dataPooling[goID].Enqueue(newObj);
             }
         }
@@ -56,11 +56,11 @@ public class DataPooling : MonoBehaviour
 
             for (int i = 0; i < preSize; i++)
             {
-                GameObject lbj = Instantiate(preObj);
+                GameObject obj = Instantiate(preObj);
 
-                lbj.transform.SetParent(_parent.transform);
+                obj.transform.SetParent(_parent.transform);
 
-                ObjectInstance newObj = new ObjectInstance(lbj);
+                ObjectInstance newObj = new ObjectInstance(obj);
                 dataPooling[goID].Enqueue(newObj);
             }
         }

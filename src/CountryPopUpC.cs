@@ -228,17 +228,17 @@ public class CountryPopUpC : MonoBehaviour
             }
         }
 
-        string retureStr = string.Empty;
+        string returnStr = string.Empty;
 
         for (int i = 0; i < parts.Length; i++)
         {
             if(i <= whereNum)
             {
-                retureStr += parts[i];
+                returnStr += parts[i];
             }
         }
 
-        return retureStr;
+        return returnStr;
     }
 
     public void CommitData()
@@ -293,7 +293,7 @@ public class CountryPopUpC : MonoBehaviour
 
     }
 
-    #region GetInfoAgin
+    #region GetInfoAgain
     private void OnDisable()
     {
         StopCoroutine(InfoWithInterval);
@@ -304,10 +304,10 @@ public class CountryPopUpC : MonoBehaviour
     private void OnEnable()
     {
         InfoWithInterval = null;
-        InfoWithInterval = StartCoroutine(GetInfoAgin());
+        InfoWithInterval = StartCoroutine(GetInfoAgain());
     }
 
-    IEnumerator GetInfoAgin()
+    IEnumerator GetInfoAgain()
     {
         while(true)
         {

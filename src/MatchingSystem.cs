@@ -65,13 +65,13 @@ public class MatchingSystem : MonoBehaviour
     {
         // A show or hide still running, and its countdown, give way to this one.
         StopAllCoroutines();
-        showAniRoutine = StartCoroutine(SetActiveTureAndFalse(true));
+        showAniRoutine = StartCoroutine(SetActiveTrueAndFalse(true));
     }
 
     public void HideTimerPannel()
     {
         StopAllCoroutines();
-        showAniRoutine = StartCoroutine(SetActiveTureAndFalse(false));
+        showAniRoutine = StartCoroutine(SetActiveTrueAndFalse(false));
     }
 
 
@@ -79,9 +79,9 @@ public class MatchingSystem : MonoBehaviour
     /// First makes the panel active so the animator can play, then sets "showTimer". After one
     /// second it deactivates the panel when hiding, or runs the countdown when showing.
     /// </summary>
-    IEnumerator SetActiveTureAndFalse(bool _needActive)
+    IEnumerator SetActiveTrueAndFalse(bool _needActive)
     {
-        GameObject tempG = matchingFinderPannelAnimator.gameObject;
+        GameObject panel = matchingFinderPannelAnimator.gameObject;
 
 
         //매칭 카운트 타이머 설정
@@ -89,11 +89,11 @@ public class MatchingSystem : MonoBehaviour
         {
             // The panel's first grandchild is cached, and its first child must hold the countdown
             // Text.
-            matchingObj = tempG.transform.GetChild(0).GetChild(0).gameObject;
+            matchingObj = panel.transform.GetChild(0).GetChild(0).gameObject;
         }
 
         //true일 때 애니메이션 재생
-        if (!tempG.activeSelf)
+        if (!panel.activeSelf)
         {
             matchingFinderPannelAnimator.gameObject.SetActive(true);
         }
@@ -111,7 +111,7 @@ public class MatchingSystem : MonoBehaviour
         // One second for the show or hide animation to play before the next step.
         yield return new WaitForSeconds(1.0f);
 
-        if(tempG.activeSelf && !_needActive)
+        if(panel.activeSelf && !_needActive)
         {
             matchingFinderPannelAnimator.gameObject.SetActive(false);
         }

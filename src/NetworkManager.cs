@@ -183,8 +183,8 @@ public class NetworkManager : MonoBehaviour
         {
             // The server sends a bare JSON array, which JsonUtility cannot parse unless JsonHelper
             // wraps it.
-            normalCuntS[] node = JsonHelper.getJsonArray<normalCuntS>(data);
-            webdb.PushCountryData(node);
+            normalCuntS[] countries = JsonHelper.getJsonArray<normalCuntS>(data);
+            webdb.PushCountryData(countries);
         });
 
         socket.On("matchingCount", (data) =>

@@ -17,8 +17,8 @@ public class RotationT : MonoBehaviour
     bool isLoading = false;
     public bool isLoadingBack = false;
 
-    Coroutine SetLoadingText;
-    Coroutine stopCoAlls;
+    Coroutine loadingTextRoutine;
+    Coroutine fadeOutAndHide;
     string msg;
 
     bool isStop;
@@ -56,25 +56,25 @@ public class RotationT : MonoBehaviour
         if (isLoadingBack)
         {
             float height = Screen.height;
-            float currse_height = loadingBackImg.sizeDelta.y;
+            float currentHeight = loadingBackImg.sizeDelta.y;
 
             // Height changes by a share of itself each frame, so it eases in. At 60 fps it grows
             // by about a third per frame until it is clamped to the screen height.
-            currse_height += currse_height * (20f * Time.deltaTime);
+            currentHeight += currentHeight * (20f * Time.deltaTime);
 
-            if (currse_height > height) currse_height = height;
+            if (currentHeight > height) currentHeight = height;
 
-            loadingBackImg.sizeDelta = new Vector2(loadingBackImg.sizeDelta.x, currse_height);
+            loadingBackImg.sizeDelta = new Vector2(loadingBackImg.sizeDelta.x, currentHeight);
         }
         else
         {
-            float currse_height = loadingBackImg.sizeDelta.y;
+            float currentHeight = loadingBackImg.sizeDelta.y;
 
-            currse_height -= currse_height * (20f * Time.deltaTime);
+            currentHeight -= currentHeight * (20f * Time.deltaTime);
 
-            if (currse_height < 80f) currse_height = 80f;
+            if (currentHeight < 80f) currentHeight = 80f;
 
-            loadingBackImg.sizeDelta = new Vector2(loadingBackImg.sizeDelta.x, currse_height);
+            loadingBackImg.sizeDelta = new Vector2(loadingBackImg.sizeDelta.x, currentHeight);
         }
 
 
@@ -134,9 +134,9 @@ public class RotationT : MonoBehaviour
         if (isInTransition) return;
 
         float height = Screen.height;
-        float currse_height = loadingBackImg.sizeDelta.y;
+        float currentHeight = loadingBackImg.sizeDelta.y;
 
-        if (currse_height != height)
+        if (currentHeight != height)
         {
             loadingBackImg.sizeDelta = new Vector2(loadingBackImg.sizeDelta.x, height);
         }
@@ -151,7 +151,7 @@ public class RotationT : MonoBehaviour
         }
 
         // A finish still winding down would hide the overlay of this new loading.
-        if (stopCoAlls != null) StopCoroutine(stopCoAlls);
+        if (fadeOutAndHide != null) StopCoroutine(fadeOutAndHide);
 
         isStop = true;
         isLoading = true;
@@ -159,10 +159,10 @@ public class RotationT : MonoBehaviour
 
         // The text coroutine starts only once; calling again while loading does not start a second
         // copy or a new fade.
-        if (SetLoadingText == null)
+        if (loadingTextRoutine == null)
         {
             Fade(true, .25f);
-            SetLoadingText = StartCoroutine(LoadingText());
+            loadingTextRoutine = StartCoroutine(LoadingText());
         }
     }
 
@@ -180,11 +180,11 @@ public class RotationT : MonoBehaviour
         if (msg == null || msg == string.Empty) msg = "complete";
         isLoading = true;
 
-        if (SetLoadingText != null)
+        if (loadingTextRoutine != null)
         {
-            StopCoroutine(SetLoadingText);
+            StopCoroutine(loadingTextRoutine);
         }
-        SetLoadingText = null;
+        loadingTextRoutine = null;
 
         isLoadingBack = true;
 
@@ -192,7 +192,7 @@ public class RotationT : MonoBehaviour
 
         // The delays here add up to 3.5 s before the panel and text are cleared, and the fade
         // inside takes 1.25 s.
-        stopCoAlls = StartCoroutine(StopCoAlls());
+        fadeOutAndHide = StartCoroutine(FadeOutAndHide());
     }
 
     IEnumerator FinishAfterTransition()
@@ -201,7 +201,7 @@ public class RotationT : MonoBehaviour
         FinishLoading();
     }
 
-    IEnumerator StopCoAlls()
+    IEnumerator FadeOutAndHide()
     {
         yield return new WaitForSeconds(1.0f);
         // The fade-out starts only after the final message has been shown for one second.

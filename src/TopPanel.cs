@@ -9,7 +9,7 @@ using UnityEngine.UI;
 /// </summary>
 public class TopPanel : MonoBehaviour
 {
-    UISoundMM uisoudmm;
+    UISoundMM uisoundmm;
 
     WebDB webdb;
 
@@ -47,7 +47,7 @@ public class TopPanel : MonoBehaviour
     {
         webdb = FindObjectOfType<WebDB>();
         StartCoroutine(SetItems());
-        uisoudmm = FindObjectOfType<UISoundMM>();
+        uisoundmm = FindObjectOfType<UISoundMM>();
         // Both counters start at 0 so the first refresh counts all the way up from zero.
         MyWageDataText.text = "" + 0;
         MyCoinsDataText.text = "" + 0;
@@ -88,7 +88,7 @@ public class TopPanel : MonoBehaviour
 
         if (gapWithCoins != 0)
         {
-            uisoudmm.S_Play_CoinsUP();
+            uisoundmm.S_Play_CoinsUP();
         }
 
         while (true)
@@ -146,7 +146,7 @@ public class TopPanel : MonoBehaviour
             }
         }
 
-        uisoudmm.S_Play_Stop_CoinsUp();
+        uisoundmm.S_Play_Stop_CoinsUp();
 
         yield return null;
     }
@@ -154,25 +154,25 @@ public class TopPanel : MonoBehaviour
     IEnumerator SetAdditionalValues(string _additionalValue)
     {
         int newMyWage = int.Parse(_additionalValue);
-        int TextValue = int.Parse(MyWageDataText.text);
+        int shownWage = int.Parse(MyWageDataText.text);
         // Only increases are animated. When the new wage is not higher, the loop below still adds
         // one step and then snaps to the new value.
-        int currentValue = newMyWage - TextValue;
-        int increamentValue = 2;
+        int wageGap = newMyWage - shownWage;
+        int incrementValue = 2;
 
-        if (currentValue != 0)
+        if (wageGap != 0)
         {
-            uisoudmm.S_GetMyWage();
+            uisoundmm.S_GetMyWage();
         }
 
         // Gaps over 1000 are covered in about 100 frames. For example, a gap of 5000 uses steps of
         // 50.
-        if (currentValue > 1000)
+        if (wageGap > 1000)
         {
-            increamentValue = (currentValue / 100);
+            incrementValue = (wageGap / 100);
         }
 
-        if (currentValue <= 0)
+        if (wageGap <= 0)
         {
             MyWageDataText.text = "" + MyWageDataText.text;
             // This yield does not leave the coroutine, so the loop below still runs.
@@ -183,12 +183,12 @@ public class TopPanel : MonoBehaviour
         {
             yield return new WaitForEndOfFrame();
 
-            TextValue += increamentValue;
-            MyWageDataText.text = "" + TextValue;
+            shownWage += incrementValue;
+            MyWageDataText.text = "" + shownWage;
 
             // The value is snapped to the exact target, so an overshoot from a large step is never
             // shown.
-            if (TextValue >= newMyWage)
+            if (shownWage >= newMyWage)
             {
                 MyWageDataText.text = "" + newMyWage;
                 break;
@@ -203,20 +203,20 @@ public class TopPanel : MonoBehaviour
     void SetAllData()
     {
         string T_WorkTendency = string.Empty;
-        string T_dispalySum = string.Empty;
-        string T_dispaly = TuserInfo.u_TPCount + " / " + TuserInfo.u_TNCount;
+        string T_displaySum = string.Empty;
+        string T_display = TuserInfo.u_TPCount + " / " + TuserInfo.u_TNCount;
 
 
         // Only "T" counts as thieves. Any other value, including an empty one, is shown as Police.
         if (TuserInfo.u_Tendency == "T")
         {
             T_WorkTendency = "Theives";
-            T_dispalySum = TuserInfo.u_AnitiWage;
+            T_displaySum = TuserInfo.u_AnitiWage;
         }
         else
         {
             T_WorkTendency = "Police";
-            T_dispalySum = TuserInfo.u_PWage;
+            T_displaySum = TuserInfo.u_PWage;
         }
 
         CountryMoneyDataText.text = myCountryInfo.CountryTCoins; // Country TGetCoins
@@ -224,7 +224,7 @@ public class TopPanel : MonoBehaviour
 
         MyPowerDataText.text = TuserInfo.ut_contribution;
         MyTendencyDataText.text = T_WorkTendency;
-        PrisonerorAnti_PrisonerCountDataText.text = T_dispaly;
+        PrisonerorAnti_PrisonerCountDataText.text = T_display;
         CountryNationCountText.text = "Coins to my Country";
         CountryNationCountDataText.text = TuserInfo.uc_gv_coins;
 

@@ -88,7 +88,7 @@ public class WebDB : MonoBehaviour {
 
     public void PushCountryData(normalCuntS[] arrCountry)
     {
-        List<NormalCountry> tempCounty = new List<NormalCountry>();
+        List<NormalCountry> tempCountry = new List<NormalCountry>();
         List<MstCountryInfo> tempMstCountryInfo = new List<MstCountryInfo>();
         for (int i = 0; i < arrCountry.Length; i++)
         {
@@ -100,7 +100,7 @@ public class WebDB : MonoBehaviour {
             nl.nation = arrCountry[i].TTCount;
             nl.tendency = arrCountry[i].Tendency;
             nl.coins = arrCountry[i].CountryTCoins;
-            tempCounty.Add(nl);
+            tempCountry.Add(nl);
 
 
             MstCountryInfo msci = new MstCountryInfo();
@@ -136,7 +136,7 @@ public class WebDB : MonoBehaviour {
 
         }
         MSTcountryList = tempMstCountryInfo;
-        countryList = tempCounty;
+        countryList = tempCountry;
     }
 
     public List<NormalCountry> CallCountryData()
@@ -438,29 +438,29 @@ public class WebDB : MonoBehaviour {
 
         int s_length = splitData.Length / 7;
 
-        int increasment = 0;
+        int offset = 0;
         for (int i = 0; i < s_length; i++)
         {
             NormalCountry nl = new NormalCountry();
-            string[] ssplitData = splitData[increasment + 2].Split(ss_c);
-            nl.classification = splitData[increasment + 0];
-            nl.nameK = splitData[increasment + 1];
+            string[] ssplitData = splitData[offset + 2].Split(ss_c);
+            nl.classification = splitData[offset + 0];
+            nl.nameK = splitData[offset + 1];
             if (ssplitData.Length > 0)
             {
                 nl.nameE = ssplitData[0];
             }
             else
             {
-                nl.nameE = splitData[increasment + 2];
+                nl.nameE = splitData[offset + 2];
             }
 
-            nl.flag = splitData[increasment + 3];
-            nl.nation = splitData[increasment + 4];
-            nl.tendency = splitData[increasment + 5];
-            nl.coins = splitData[increasment + 6];
+            nl.flag = splitData[offset + 3];
+            nl.nation = splitData[offset + 4];
+            nl.tendency = splitData[offset + 5];
+            nl.coins = splitData[offset + 6];
             tempCountryList.Add(nl);
 
-            increasment += 7;
+            offset += 7;
         }
         countryList = tempCountryList;
 
@@ -532,11 +532,11 @@ public class WebDB : MonoBehaviour {
     {
         if(matchingSys == null)
         {
-            matchingSys = StartCoroutine(RequestMathcingSystem());
+            matchingSys = StartCoroutine(RequestMatchingSystem());
         }
     }
 
-    IEnumerator RequestMathcingSystem() // 메칭 요청
+    IEnumerator RequestMatchingSystem() // 메칭 요청
     {
 
         rotationT.SetLoading();

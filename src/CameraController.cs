@@ -109,7 +109,7 @@ public class CameraController : MonoBehaviour {
 
             for (int i = 0; i < Cameras.Length; i++)
             {
-                Cameras[i].GetComponent<FollowTarget>().SetPropertices(smooth, height, distanceZ, dispearRadius);
+                Cameras[i].GetComponent<FollowTarget>().SetProperties(smooth, height, distanceZ, dispearRadius);
 
                 // 카메라가 타겟을 바라보게 설정
                 if (secondTarget == null)

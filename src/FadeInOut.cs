@@ -10,7 +10,7 @@ public class FadeInOut : MonoBehaviour
     public GameObject[] fadeObj;
 
     Image[] fadeImg_firstChildren;
-    Image[] oringinColor_first;
+    Image[] originColor_first;
 
     bool isInTransition;
     float transition;
@@ -35,7 +35,7 @@ public class FadeInOut : MonoBehaviour
 
             // This refers to the same Image array, not a copy, so the "original" colors are the
             // current ones and only alpha changes.
-            oringinColor_first = fadeImg_firstChildren;
+            originColor_first = fadeImg_firstChildren;
         }
     }
 
@@ -71,7 +71,7 @@ public class FadeInOut : MonoBehaviour
 
         for (int i = 0; i < fadeImg_firstChildren.Length; i++)
         {
-            fadeImg_firstChildren[i].color = Color32.Lerp(new Color(oringinColor_first[i].color.r, oringinColor_first[i].color.g, oringinColor_first[i].color.b, 0), new Color(oringinColor_first[i].color.r, oringinColor_first[i].color.g, oringinColor_first[i].color.b, 1), transition);
+            fadeImg_firstChildren[i].color = Color32.Lerp(new Color(originColor_first[i].color.r, originColor_first[i].color.g, originColor_first[i].color.b, 0), new Color(originColor_first[i].color.r, originColor_first[i].color.g, originColor_first[i].color.b, 1), transition);
         }
 
         if (transition > 1.0f || transition < 0.0f)

@@ -52,7 +52,7 @@ public class FieldOfView : MonoBehaviour
         while (true)
         {
             yield return new WaitForSeconds(_delay);
-            FindEnemyViesubleTargets();
+            FindEnemyVisibleTargets();
         }
     }
 
@@ -84,21 +84,21 @@ public class FieldOfView : MonoBehaviour
     void FindPoliceMen()
     {
         policeMans.Clear();
-        Collider[] targetInRanks = Physics.OverlapSphere(transform.position, viewRadius * 30);
+        Collider[] targetsInRange = Physics.OverlapSphere(transform.position, viewRadius * 30);
 
-        for (int i = 0; i < targetInRanks.Length; i++)
+        for (int i = 0; i < targetsInRange.Length; i++)
         {
-            Transform target = targetInRanks[i].transform;
+            Transform target = targetsInRange[i].transform;
             Vector3 dirToTarget = (target.position - transform.position).normalized;
 
             // Targets count only when within half of viewAngle on either side of forward, so a
             // viewAngle of 90 sees 45 degrees each way.
             if (Vector3.Angle(transform.forward, dirToTarget) < viewAngle / 2)
             {
-                float dstTotarget = Vector3.Distance(transform.position, target.position);
+                float dstToTarget = Vector3.Distance(transform.position, target.position);
 
                 // Any collider on obstacleMask between this robot and the target hides it.
-                if (!Physics.Raycast(transform.position, dirToTarget, dstTotarget, obstacleMask))
+                if (!Physics.Raycast(transform.position, dirToTarget, dstToTarget, obstacleMask))
                 {
                     if (target.tag == "enemies")
                     {
@@ -118,32 +118,32 @@ public class FieldOfView : MonoBehaviour
         }
     }
 
-    void FindEnemyViesubleTargets()
+    void FindEnemyVisibleTargets()
     {
         enemyTargets.Clear();
 
-        Collider[] targetInRanks = null;
+        Collider[] targetsInRange = null;
 
         if (isPoliceMan)
         {
             // Police search within 3 × viewRadius. Everyone else searches within 30 × viewRadius.
-            targetInRanks = Physics.OverlapSphere(transform.position, viewRadius * 3);
+            targetsInRange = Physics.OverlapSphere(transform.position, viewRadius * 3);
         }
         else
         {
-            targetInRanks = Physics.OverlapSphere(transform.position, (viewRadius * 10) * 3);
+            targetsInRange = Physics.OverlapSphere(transform.position, (viewRadius * 10) * 3);
         }
 
-        for (int i = 0; i < targetInRanks.Length; i++)
+        for (int i = 0; i < targetsInRange.Length; i++)
         {
-            Transform target = targetInRanks[i].transform;
+            Transform target = targetsInRange[i].transform;
             Vector3 dirToTarget = (target.position - transform.position).normalized;
 
             if (Vector3.Angle(transform.forward, dirToTarget) < viewAngle / 2)
             {
-                float dstTotarget = Vector3.Distance(transform.position, target.position);
+                float dstToTarget = Vector3.Distance(transform.position, target.position);
 
-                if (!Physics.Raycast(transform.position, dirToTarget, dstTotarget, obstacleMask))
+                if (!Physics.Raycast(transform.position, dirToTarget, dstToTarget, obstacleMask))
                 {
                     // Only police fill enemyTargets. Other robots add police to policeMans, which
                     // is never cleared here, so police that have left view stay in the list.
@@ -185,13 +185,13 @@ public class FieldOfView : MonoBehaviour
     /// Turns an angle in degrees around Y into a flat direction, where 0 is +Z and 90 is +X. A
     /// local angle is first offset by this object's yaw.
     /// </summary>
-    public Vector3 DirFromAngle(float angleInDegress, bool angleIsGlobal)
+    public Vector3 DirFromAngle(float angleInDegrees, bool angleIsGlobal)
     {
         if (!angleIsGlobal)
         {
-            angleInDegress += transform.eulerAngles.y;
+            angleInDegrees += transform.eulerAngles.y;
         }
 
-        return new Vector3(Mathf.Sin(angleInDegress * Mathf.Deg2Rad), 0, Mathf.Cos(angleInDegress * Mathf.Deg2Rad));
+        return new Vector3(Mathf.Sin(angleInDegrees * Mathf.Deg2Rad), 0, Mathf.Cos(angleInDegrees * Mathf.Deg2Rad));
     }
 }

@@ -11,7 +11,7 @@ public class FollowTarget : MonoBehaviour
     Transform target;
 
     float smooth, height, distanceZ, dispearRadius;
-    List<GameObject> oldRAyNewCast = new List<GameObject>();
+    List<GameObject> fadedWalls = new List<GameObject>();
 
     CameraController myParentC;
     string cameraName;
@@ -37,12 +37,12 @@ public class FollowTarget : MonoBehaviour
         cameraName = this.transform.name;
     }
 
-    public void SetPropertices(float _smooth, float _height, float _distanceZ, float _dispaerRadius)
+    public void SetProperties(float _smooth, float _height, float _distanceZ, float _dispearRadius)
     {
         smooth = _smooth;
         height = _height;
         distanceZ = _distanceZ;
-        dispearRadius = _dispaerRadius;
+        dispearRadius = _dispearRadius;
     }
 
     void Update()
@@ -150,18 +150,18 @@ public class FollowTarget : MonoBehaviour
     void ComeBackRenderersNew(List<GameObject> _currentHitList)
     {
         // Walls that were faded last time and are no longer hit get full alpha again.
-        if (oldRAyNewCast.Count > 0)
+        if (fadedWalls.Count > 0)
         {
-            foreach (GameObject tGameObjcet in oldRAyNewCast)
+            foreach (GameObject wall in fadedWalls)
             {
-                if (!_currentHitList.Contains(tGameObjcet))
+                if (!_currentHitList.Contains(wall))
                 {
-                    tGameObjcet.GetComponent<Renderer>().material.color = new Color(1, 1, 1, 1);
+                    wall.GetComponent<Renderer>().material.color = new Color(1, 1, 1, 1);
                 }
             }
         }
 
         // The current hits are kept so they can be restored on the next check.
-        oldRAyNewCast = _currentHitList;
+        fadedWalls = _currentHitList;
     }
 }

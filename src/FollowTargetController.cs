@@ -16,12 +16,12 @@ public class FollowTargetController : MonoBehaviour
         target = _target.transform;
         thisRobort = transform.GetComponent<MyRobort>();
     }
-    public void SetPropertices(float _smooth, float _height, float _distanceZ, float _dispaerRadius)
+    public void SetProperties(float _smooth, float _height, float _distanceZ, float _dispearRadius)
     {
         smooth = _smooth;
         height = _height;
         distanceZ = _distanceZ;
-        dispearRadius = _dispaerRadius;
+        dispearRadius = _dispearRadius;
     }
 
     // Update is called once per frame

@@ -46,36 +46,36 @@ public class Grid : MonoBehaviour
     {
         grid = new Node[gridSizeX, gridSizeY];
         // The first pass tests one unit higher than the recheck pass, which has no Vector3.up.
-        Vector3 worldBottonLeft = transform.position - Vector3.right * gridWorldSize.x / 2 - Vector3.forward * gridWorldSize.y / 2 + Vector3.up;
+        Vector3 worldBottomLeft = transform.position - Vector3.right * gridWorldSize.x / 2 - Vector3.forward * gridWorldSize.y / 2 + Vector3.up;
 
         for (int x = 0; x < gridSizeX; x++)
         {
             for (int y = 0; y < gridSizeY; y++)
             {
-                Vector3 worldPoint = worldBottonLeft + Vector3.right * (x * nodeDiameter + nodeRadius) + Vector3.forward * (y * nodeDiameter + nodeRadius);
+                Vector3 worldPoint = worldBottomLeft + Vector3.right * (x * nodeDiameter + nodeRadius) + Vector3.forward * (y * nodeDiameter + nodeRadius);
                 bool walkable = !(Physics.CheckSphere(worldPoint, nodeRadius, unWalkable));
-                bool wedge = false;
+                bool isEdge = false;
 
                 // Nodes on the outer ring are marked as edges.
                 if (x == 0 || x == gridSizeX - 1 || y == 0 || y == gridSizeY - 1)
                 {
-                    wedge = true;
+                    isEdge = true;
                 }
 
-                grid[x, y] = new Node(walkable, worldPoint, x, y, wedge);
+                grid[x, y] = new Node(walkable, worldPoint, x, y, isEdge);
             }
         }
     }
 
     void ReFindTheWalkablePath()
     {
-        Vector3 worldBottonLeft = transform.position - Vector3.right * gridWorldSize.x / 2 - Vector3.forward * gridWorldSize.y / 2;
+        Vector3 worldBottomLeft = transform.position - Vector3.right * gridWorldSize.x / 2 - Vector3.forward * gridWorldSize.y / 2;
 
         for (int x = 0; x < gridSizeX; x++)
         {
             for (int y = 0; y < gridSizeY; y++)
             {
-                Vector3 worldPoint = worldBottonLeft + Vector3.right * (x * nodeDiameter + nodeRadius) + Vector3.forward * (y * nodeDiameter + nodeRadius);
+                Vector3 worldPoint = worldBottomLeft + Vector3.right * (x * nodeDiameter + nodeRadius) + Vector3.forward * (y * nodeDiameter + nodeRadius);
                 bool walkable = !(Physics.CheckSphere(worldPoint, nodeRadius, unWalkable));
 
                 grid[x, y].walkable = walkable;
@@ -88,7 +88,7 @@ public class Grid : MonoBehaviour
     /// </summary>
     public List<Node> GetNeighbours(Node _node)
     {
-        List<Node> neigbours = new List<Node>();
+        List<Node> neighbours = new List<Node>();
 
         for (int x = -1; x <= 1; x++)
         {
@@ -104,12 +104,12 @@ public class Grid : MonoBehaviour
 
                 if (checkX >= 0 && checkX < gridSizeX && checkY >= 0 && checkY < gridSizeY)
                 {
-                    neigbours.Add(grid[checkX, checkY]);
+                    neighbours.Add(grid[checkX, checkY]);
                 }
             }
         }
 
-        return neigbours;
+        return neighbours;
     }
 
     public Node GetNodeFromWorldPosition(Vector3 _worldPosition)

@@ -2,12 +2,12 @@ using UnityEngine;
 
 public class MasicStick : MonoBehaviour
 {
-    void FindisGameDone()
+    void FindIsGameDone()
     {
         MyRobort[] robotList = FindObjectsOfType<MyRobort>();
         // Goes true as soon as any non-police robot still has isGameOver false, so EndGameOver
         // runs only when none does, and at once if there are no non-police robots.
-        bool isGameDone = false;
+        bool anyRunnerLeft = false;
 
         for (int i = 0; i < robotList.Length; i++)
         {
@@ -15,12 +15,12 @@ public class MasicStick : MonoBehaviour
             {
                 if (robotList[i].isGameOver == false)
                 {
-                    isGameDone = true;
+                    anyRunnerLeft = true;
                 }
             }
         }
 
-        if (isGameDone == false)
+        if (anyRunnerLeft == false)
         {
             UIManager.UI_INSTANCE.EndGameOver();
         }
@@ -44,7 +44,7 @@ public class MasicStick : MonoBehaviour
                 enemy.isEscaped = true;
                 enemy.DestroyObject();
 
-                FindisGameDone();
+                FindIsGameDone();
             }
 
             // A player holding the key escapes on contact even without successfulExit.
@@ -54,7 +54,7 @@ public class MasicStick : MonoBehaviour
                 enemy.isEscaped = true;
                 enemy.DestroyObject();
 
-                FindisGameDone();
+                FindIsGameDone();
             }
 
         }

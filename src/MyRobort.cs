@@ -10,9 +10,9 @@ using TouchControlsKit;
 public class MyRobort : MonoBehaviour
 {
     public Animator firebtnAnimator;
-    Rigidbody myRoborRigid;
+    Rigidbody myRobortRigid;
     GameObject cam;
-    bool isGounded;
+    bool isGrounded;
 
     //안광술을 썻을 때 벽을 뚫는달까
     public bool chkCanIThroughWall;
@@ -53,12 +53,11 @@ public class MyRobort : MonoBehaviour
     private TimeManager timeManager;
 
     private CameraController cc;
-    private FollowTargetController tempFoll;
+    private FollowTargetController followController;
 
     [Header("MyInterface")]
     [HideInInspector]
     public GameObject myinfo;
-    private int dis_fordisplay;
 
     public void UIInit(GameObject _myInfo)
     {
@@ -76,7 +75,7 @@ public class MyRobort : MonoBehaviour
 
     void Start()
     {
-        myRoborRigid = GetComponent<Rigidbody>();
+        myRobortRigid = GetComponent<Rigidbody>();
         timeManager = FindObjectOfType<TimeManager>();
         fv = GetComponent<FieldOfView>();
         moveUnit = GetComponent<Unit>();
@@ -86,7 +85,7 @@ public class MyRobort : MonoBehaviour
         cam = Camera.main.gameObject;
         // The follower is added to every character, but it does nothing until ChoosePlayer gives
         // it a target and isPlayer is true.
-        tempFoll = gameObject.AddComponent<FollowTargetController>();
+        followController = gameObject.AddComponent<FollowTargetController>();
         movePoint = GameObject.FindGameObjectWithTag("MovePoint").transform;
         circleFollow = GameObject.FindGameObjectWithTag("circle").GetComponent<CircleFollow>();
 
@@ -96,7 +95,7 @@ public class MyRobort : MonoBehaviour
 
         //action Btn Animator
         firebtnAnimator = GameObject.FindGameObjectWithTag("firebtn").GetComponent<Animator>();
-        StartCoroutine(FIndTargetRepeat());
+        StartCoroutine(FindTargetRepeat());
 
         // Every character, the player too, builds the roster and looks up the exit here.
         ExitPoint = GameObject.FindGameObjectWithTag("Exit").transform;
@@ -152,10 +151,10 @@ public class MyRobort : MonoBehaviour
         {
             circleFollow.target = transform;
         }
-        tempFoll.SetTarget(movePoint.gameObject);
+        followController.SetTarget(movePoint.gameObject);
         // Only smooth is set. Height 0 and distanceZ 0 make the follower pull the character
         // straight onto the move point at ground level.
-        tempFoll.SetPropertices(playerSpeed, 0, 0, 0);
+        followController.SetProperties(playerSpeed, 0, 0, 0);
     }
     public void SetCircleFollow()
     {
@@ -180,7 +179,7 @@ public class MyRobort : MonoBehaviour
         #region is Player
         if (!isPlayer)
         {
-            RoborBehavior();
+            RobortBehavior();
         }
         else
         {
@@ -245,14 +244,14 @@ public class MyRobort : MonoBehaviour
             ActionAnim();
         }
     }
-    int a_Count;
+    int actionCount;
     /// <summary>
     /// Each fireBtn release toggles between on and off. Even counts switch wall see-through on and
     /// odd counts switch it off, so after 1, 3, 5 presses it is on.
     /// </summary>
     private void ActionAnim()
     {
-        if (a_Count % 2 == 0)
+        if (actionCount % 2 == 0)
         {
             firebtnAnimator.SetBool("actionOn", true);
             chkCanIThroughWall = true;
@@ -262,7 +261,7 @@ public class MyRobort : MonoBehaviour
             firebtnAnimator.SetBool("actionOn", false);
             chkCanIThroughWall = false;
         }
-        a_Count++;
+        actionCount++;
     }
     private void FireByPoliceMan()
     {
@@ -348,35 +347,34 @@ public class MyRobort : MonoBehaviour
     /// <summary>
     /// This is a depth-first search over the hierarchy that fills the three gun fields as a side
     /// effect. Each field keeps the last match found, and the recursive return can overwrite
-    /// _gunPoiter with null.
+    /// _gunPoint with null.
     /// </summary>
     private Transform FindGunPoint(Transform _currentTrans)
     {
-        Transform _gunPoiter = null;
-        Transform currentTrans = _currentTrans;
+        Transform _gunPoint = null;
         // Once both fields are found, later calls skip the search and return null.
         if(Gun_point == null || bulletStartPoint == null){
-            for (int i = 0; i < currentTrans.childCount; ++i)
+            for (int i = 0; i < _currentTrans.childCount; ++i)
             {
-                if (currentTrans.GetChild(i).tag == "Gun_Point")
+                if (_currentTrans.GetChild(i).tag == "Gun_Point")
                 {
-                    _gunPoiter = currentTrans.GetChild(i).transform;
-                    Gun_point = _gunPoiter;
+                    _gunPoint = _currentTrans.GetChild(i).transform;
+                    Gun_point = _gunPoint;
                 }
-                else if (currentTrans.GetChild(i).tag == "bulletStartPoint"){
-                    bulletStartPoint = currentTrans.GetChild(i).transform;
+                else if (_currentTrans.GetChild(i).tag == "bulletStartPoint"){
+                    bulletStartPoint = _currentTrans.GetChild(i).transform;
                     // The end point must be the first child of bulletStartPoint. If it has no
                     // children, GetChild(0) throws.
                     bulletEndPoint = bulletStartPoint.GetChild(0).transform;
                 }
-                else if (currentTrans.childCount > 0)
+                else if (_currentTrans.childCount > 0)
                 {
-                    _gunPoiter = FindGunPoint(currentTrans.GetChild(i).transform);
+                    _gunPoint = FindGunPoint(_currentTrans.GetChild(i).transform);
                 }
             }
         }
 
-        return _gunPoiter;
+        return _gunPoint;
     }
     IEnumerator ShootingBullet(Vector3 _target, float delayTime)
     {
@@ -423,25 +421,25 @@ public class MyRobort : MonoBehaviour
         StopAllCoroutines();
         isGameOver = true;
 
-        bool tempGameNull = false;
+        bool anyRunnerLeft = false;
         for (int i = 0; i < myRobort.Count; ++i)
         {
             if (!myRobort[i].isPoliceMan)
             {
                 if (myRobort[i].isGameOver == false)
-                    tempGameNull = true;
+                    anyRunnerLeft = true;
             }
         }
 
-        if (!tempGameNull)
+        if (!anyRunnerLeft)
         {
             uiManager.EndGameOver();
         }
         // The object is parked far above the map with vertical motion frozen instead of being
         // destroyed, so other characters' references stay valid.
         transform.position = new Vector3(0, 1000, 0);
-        myRoborRigid.velocity = Vector3.zero;
-        myRoborRigid.constraints = RigidbodyConstraints.FreezePositionY;
+        myRobortRigid.velocity = Vector3.zero;
+        myRobortRigid.constraints = RigidbodyConstraints.FreezePositionY;
     }
 
     #region Some Methods
@@ -521,11 +519,11 @@ public class MyRobort : MonoBehaviour
                 bulletTimer = StartCoroutine(ShootingBullet(hit.point, 3.51f));
 
                 Vector3 tempVecPoint = hit.point;
-                float num = 2;
+                float explosionJitter = 2;
 
                 // The explosion is jittered by up to ±2 on each axis, but the bullet still flies
                 // to the exact hit point.
-                tempVecPoint = new Vector3(tempVecPoint.x + Random.Range(-num, num), tempVecPoint.y + Random.Range(-num, num), tempVecPoint.z + Random.Range(-num, num));
+                tempVecPoint = new Vector3(tempVecPoint.x + Random.Range(-explosionJitter, explosionJitter), tempVecPoint.y + Random.Range(-explosionJitter, explosionJitter), tempVecPoint.z + Random.Range(-explosionJitter, explosionJitter));
                 timeManager.DoExplosion(tempVecPoint + Vector3.up);
                 //attack to player
                 if (tempObjTransform.tag == "Player")
@@ -678,7 +676,7 @@ public class MyRobort : MonoBehaviour
     {
         if (collision.collider.tag == "Ground")
         {
-            isGounded = true;
+            isGrounded = true;
         }
     }
 
@@ -686,9 +684,9 @@ public class MyRobort : MonoBehaviour
     {
         if (collision.collider.tag == "Ground")
         {
-            if (!isGounded)
+            if (!isGrounded)
             {
-                isGounded = true;
+                isGrounded = true;
             }
         }
     }
@@ -697,17 +695,17 @@ public class MyRobort : MonoBehaviour
     {
         // Any contact ending clears grounded, even with a non-Ground collider. OnCollisionStay
         // sets it back on the next physics step while the ground is still touched.
-        if (isGounded)
+        if (isGrounded)
         {
-            isGounded = false;
+            isGrounded = false;
         }
     }
 
     public void RobortJump()
     {
-        if (isGounded)
+        if (isGrounded)
         {
-            myRoborRigid.AddForce(Vector3.up * jumpPower);
+            myRobortRigid.AddForce(Vector3.up * jumpPower);
 
             if (isPlayer)
             {
@@ -724,23 +722,23 @@ public class MyRobort : MonoBehaviour
         // with t equal to deltaTime keeps about deltaTime of the current velocity.
         if (transform.localPosition.y > 5)
         {
-            float tempYpos = myRoborRigid.velocity.y;
+            float tempYpos = myRobortRigid.velocity.y;
             tempYpos = Mathf.Lerp(-2f, tempYpos, Time.deltaTime);
-            Vector3 tempVec3 = new Vector3(myRoborRigid.velocity.x, tempYpos, myRoborRigid.velocity.z);
-            myRoborRigid.velocity = tempVec3;
+            Vector3 tempVec3 = new Vector3(myRobortRigid.velocity.x, tempYpos, myRobortRigid.velocity.z);
+            myRobortRigid.velocity = tempVec3;
         }
 
         // Leaving the ±100 square on x or z teleports the character to the origin with zero
         // velocity.
         if (transform.position.x > 100 || transform.position.x < -100)
         {
-            myRoborRigid.velocity = Vector3.zero;
+            myRobortRigid.velocity = Vector3.zero;
             transform.position = new Vector3(0, 1.5f, 0);
         }
 
         if (transform.position.z > 100 || transform.position.z < -100)
         {
-            myRoborRigid.velocity = Vector3.zero;
+            myRobortRigid.velocity = Vector3.zero;
             transform.position = new Vector3(0, 1.5f, 0);
         }
     }
@@ -756,7 +754,7 @@ public class MyRobort : MonoBehaviour
 
     private Transform ExitPoint;
 
-    IEnumerator FIndTargetRepeat()
+    IEnumerator FindTargetRepeat()
     {
         // Range with int arguments excludes the max, so the interval is 2, 3 or 4 seconds, picked
         // once per character.
@@ -766,7 +764,7 @@ public class MyRobort : MonoBehaviour
         {
             yield return new WaitForSeconds(randomTimer);
 
-            // These flags allow one retarget in RoborBehavior and are consumed there.
+            // These flags allow one retarget in RobortBehavior and are consumed there.
             behavCheck = true;
             findExit = true;
 
@@ -778,19 +776,19 @@ public class MyRobort : MonoBehaviour
             //EXIT
             if (!isFindKey && tresureBoxes.Length > 0)
             {
-                bool tempIsFindKey = false;
+                bool anyBoxLeft = false;
                 for (int i = 0; i < tresureBoxes.Length; ++i)
                 {
-                    if (!tempIsFindKey && !tresureBoxes[i].GetComponent<TresureBox>().isDone)
+                    if (!anyBoxLeft && !tresureBoxes[i].GetComponent<TresureBox>().isDone)
                     {
-                        tempIsFindKey = true;
+                        anyBoxLeft = true;
                         break;
                     }
                 }
 
                 // When every box is open, the hider switches to heading for the exit, and the UI
                 // is told the key is found.
-                if (!tempIsFindKey)
+                if (!anyBoxLeft)
                 {
                     isFindKey = true;
                     uiManager.isFindKey = true;
@@ -835,11 +833,11 @@ public class MyRobort : MonoBehaviour
                             continue;
                         if (tresureBoxes[j].GetComponent<TresureBox>().isDone == false)
                         {
-                            float tempVec3 = Vector3.Distance(transform.position, tresureBoxes[j].transform.position);
+                            float distance = Vector3.Distance(transform.position, tresureBoxes[j].transform.position);
 
-                            if (_distanceToTarget > tempVec3)
+                            if (_distanceToTarget > distance)
                             {
-                                _distanceToTarget = tempVec3;
+                                _distanceToTarget = distance;
                                 _distanceTargetPos = tresureBoxes[j].transform;
 
                                 // The nearest-distance bound still tightens when a box is skipped
@@ -871,7 +869,7 @@ public class MyRobort : MonoBehaviour
 
         // Only hiders closer than 100 units are chased. Otherwise the result is null.
         float _distanceToTarget = 100f;
-        float tempVec3 = 0;
+        float distance = 0;
         for (int i = 0; i < myRobort.Count; ++i)
         {
             if (myRobort[i] == null || !myRobort[i].enabled)
@@ -880,10 +878,10 @@ public class MyRobort : MonoBehaviour
             if (myRobort[i].isPoliceMan == false && myRobort[i].isGameOver == false)
             {
                 Transform tempTrans = myRobort[i].transform;
-                tempVec3 = Vector3.Distance(transform.position, tempTrans.position);
-                if (tempVec3 < _distanceToTarget)
+                distance = Vector3.Distance(transform.position, tempTrans.position);
+                if (distance < _distanceToTarget)
                 {
-                    _distanceToTarget = tempVec3;
+                    _distanceToTarget = distance;
                     _myTargetPos = tempTrans;
                 }
             }
@@ -893,7 +891,7 @@ public class MyRobort : MonoBehaviour
     }
 
     public bool behavCheck;
-    void RoborBehavior()
+    void RobortBehavior()
     {
         if (isPoliceMan)
         {
@@ -921,7 +919,7 @@ public class MyRobort : MonoBehaviour
     public void RobortMoving()
     {
 
-        // findExit starts false and only becomes true after the first timer in FIndTargetRepeat.
+        // findExit starts false and only becomes true after the first timer in FindTargetRepeat.
         // Until then a character wanders toward particles.
         if (findExit)
         {
@@ -935,19 +933,19 @@ public class MyRobort : MonoBehaviour
             }
 
             if (currentTarget == null)
-                destination = FindCloseTaget();
+                destination = FindCloseTarget();
             else
                 destination = currentTarget.position;
         }
         else
         {
-            destination = FindCloseTaget();
+            destination = FindCloseTarget();
         }
 
         if (isPoliceMan)
         {
             if (isfindEnemies)
-                destination = FindCloseEnemyTagets();
+                destination = FindCloseEnemyTargets();
         }
 
         RotationRobort(destination);
@@ -997,7 +995,7 @@ public class MyRobort : MonoBehaviour
 
     #region Fight
 
-    Vector3 FindCloseEnemyTagets()
+    Vector3 FindCloseEnemyTargets()
     {
         Vector3 result = Vector3.zero;
 
@@ -1011,10 +1009,10 @@ public class MyRobort : MonoBehaviour
                 continue;
             if (!i.GetComponent<MyRobort>().isGameOver)
             {
-                float tempVec3 = Vector3.Distance(transform.position, i.position);
-                if (_distanceToTarget > tempVec3)
+                float distance = Vector3.Distance(transform.position, i.position);
+                if (_distanceToTarget > distance)
                 {
-                    _distanceToTarget = tempVec3;
+                    _distanceToTarget = distance;
                     result = i.position;
                 }
             }
@@ -1034,7 +1032,7 @@ public class MyRobort : MonoBehaviour
     /// Picks the nearest field-of-view particle within 20 units, flattened to y 1. If another
     /// active character already has that exact destination, it returns zero, which means stay put.
     /// </summary>
-    Vector3 FindCloseTaget()
+    Vector3 FindCloseTarget()
     {
         Vector3 result = Vector3.zero;
 
@@ -1042,10 +1040,10 @@ public class MyRobort : MonoBehaviour
 
         foreach (ParticleSystem.Particle i in fv.particleList)
         {
-            float tempVec3 = Vector3.Distance(transform.position, i.position);
-            if (_distanceToTarget > tempVec3)
+            float distance = Vector3.Distance(transform.position, i.position);
+            if (_distanceToTarget > distance)
             {
-                _distanceToTarget = tempVec3;
+                _distanceToTarget = distance;
                 result = i.position;
             }
         }

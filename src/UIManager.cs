@@ -36,10 +36,10 @@ public class UIManager : MonoBehaviour
     /// Round length in seconds. Update counts it down, and EndGameOver zeroes it to end the round
     /// early.
     /// </summary>
-    private float tim = 120f;
+    private float timeLeft = 120f;
 
     [Header("data")]
-    private int totalMinerCount;
+    private int totalRobotCount;
 
     private int policeCount;
 
@@ -82,9 +82,9 @@ public class UIManager : MonoBehaviour
 
         MyRobort[] robots = FindObjectsOfType<MyRobort>();
         // This count includes police as well as runners; only runners get a status row.
-        totalMinerCount = robots.Length;
+        totalRobotCount = robots.Length;
 
-        for (var i = 0; i < totalMinerCount; i++)
+        for (var i = 0; i < totalRobotCount; i++)
         {
             if (!robots[i].isPoliceMan)
             {
@@ -227,14 +227,14 @@ public class UIManager : MonoBehaviour
         // isFirst makes the key notice show once per round, even though isFindKey stays true.
         if (isFindKey && !isFirst)
         {
-            ShowFIndTheKeyPannel();
+            ShowFindTheKeyPannel();
             isFirst = true;
             Debug.Log("Show");
         }
         
-        if (tim <= 0f)
+        if (timeLeft <= 0f)
         {
-            tim = 0f;
+            timeLeft = 0f;
 
             // gameDone limits the end-of-round work to a single frame. AllGameDone must run first
             // because it fills the lists that ShowRewardPannel reads.
@@ -249,23 +249,23 @@ public class UIManager : MonoBehaviour
         }
         else
         {
-            tim -= 1f * Time.deltaTime;
+            timeLeft -= 1f * Time.deltaTime;
         }
 
         // The cast truncates toward zero, so 119.7 seconds left shows as 119.
-        timer = (int)tim;
+        timer = (int)timeLeft;
         TimeTick.text = string.Empty + timer;
 
         if (Input.GetKeyDown(KeyCode.Escape)) Application.Quit();
     }
 
-    private void ShowFIndTheKeyPannel()
+    private void ShowFindTheKeyPannel()
     {
         foundTheKey.SetActive(true);
-        StartCoroutine(Timer10());
+        StartCoroutine(HideFoundTheKey());
     }
 
-    IEnumerator Timer10()
+    IEnumerator HideFoundTheKey()
     {
         yield return new WaitForSeconds(3f);
         foundTheKey.SetActive(false);
@@ -401,7 +401,7 @@ public class UIManager : MonoBehaviour
         List<MyRobort> _robots = new List<MyRobort>();
 
         GameObject currentTarget = null;
-        currentRorbort = null;
+        currentRobort = null;
 
         for (var i = 0; i < robots.Length; i++)
         {
@@ -430,7 +430,7 @@ public class UIManager : MonoBehaviour
         }
 
         currentTarget = _robots[checkPressed].gameObject;
-        currentRorbort = currentTarget;
+        currentRobort = currentTarget;
         _robots[checkPressed].SetCircleFollow();
         _robots[checkPressed].ChoosePlayerByView();
         cc.secondTarget = currentTarget;
@@ -438,7 +438,7 @@ public class UIManager : MonoBehaviour
         checkPressed++;
     }
 
-    private GameObject currentRorbort;
+    private GameObject currentRobort;
 
     public void CameraAlph1()
     {
@@ -447,14 +447,14 @@ public class UIManager : MonoBehaviour
 
         // A viewed runner gets control back. If the viewed robot was police, the first runner
         // still in play is chosen instead.
-        if (currentRorbort != null)
+        if (currentRobort != null)
         {
-            MyRobort r = currentRorbort.GetComponent<MyRobort>();
+            MyRobort r = currentRobort.GetComponent<MyRobort>();
 
             if (!r.isPoliceMan)
             {
                 r.ChoosePlayer();
-                currentRorbort = null;
+                currentRobort = null;
             }
             else
             {
@@ -488,6 +488,6 @@ public class UIManager : MonoBehaviour
 
     public void EndGameOver()
     {
-        tim = 0f;
+        timeLeft = 0f;
     }
 }

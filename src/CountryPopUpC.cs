@@ -144,8 +144,6 @@ public class CountryPopUpC : MonoBehaviour
 
 
         updatePath = "tp";
-        givingGold = 0;
-
         givingGold = tpCount * (2000);
 
         if (((givingGold) + (2000)) <= mycoins)
@@ -196,8 +194,6 @@ public class CountryPopUpC : MonoBehaviour
 
 
         updatePath = "tn";
-        givingGold = 0;
-
         givingGold = tnCount * (2000);
 
         if (((givingGold) + (2000)) <= mycoins)
@@ -297,13 +293,10 @@ public class CountryPopUpC : MonoBehaviour
     private void OnDisable()
     {
         StopCoroutine(InfoWithInterval);
-        if (InfoWithInterval == null)
-            InfoWithInterval = null;
     }
 
     private void OnEnable()
     {
-        InfoWithInterval = null;
         InfoWithInterval = StartCoroutine(GetInfoAgain());
     }
 

@@ -119,10 +119,11 @@ namespace Game.Tests
             Assert.True(webdb.GetMatchingInfo());
 
             World.Click("CloseMatching");
+            // Checked before any frame runs: a countdown reply still on its way may land after the close.
+            Assert.Equal("00:00", webdb.GetMathcingCountDown());
             World.Run(1.1f);
             Assert.False(World.Find("TimerPanel").activeSelf);
             Assert.False(webdb.GetMatchingInfo());
-            Assert.Equal("00:00", webdb.GetMathcingCountDown());
             World.Click("Matching");
             World.RunUntil(() => World.Find("TimerPanel").activeSelf, 20, "the timer panel again");
             World.Click("CloseMatching");
